@@ -1,0 +1,4 @@
+// placeholder
+namespace Facebook.Unity
+{
+}

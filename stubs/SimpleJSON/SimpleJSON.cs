@@ -1,0 +1,4 @@
+// Stand-in for the SimpleJSON plug-in: the scripts only name its namespace.
+namespace SimpleJSON
+{
+}

@@ -1,0 +1,214 @@
+// Stand-in for Unity's two networking layers. One process is one phone: nothing is dialled. The
+// other phone is put on the stand-in LAN by the host or a test (OtherPhone), and RPCs can be
+// handed in as if they came from it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
+    public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
+    public enum NetworkConnectionError { NoError, ConnectionFailed }
+
+    public struct NetworkPlayer
+    {
+        public string ipAddress;
+        public NetworkPlayer(string ipAddress) { this.ipAddress = ipAddress; }
+    }
+
+    /// <summary>The other phone on the stand-in LAN, as the host or a test puts it there.</summary>
+    public static class OtherPhone
+    {
+        internal static int hostingPort = -1;
+        internal static string[] hostedObjects = new string[0];
+        internal static bool joined;
+
+        /// <summary>What this phone sent to the other phone: "method(arg, ...)".</summary>
+        public static readonly List<string> Received = new List<string>();
+
+        /// <summary>The other phone runs a server on the port, having instantiated these Resources over the network.</summary>
+        public static void Hosts(int port, params string[] networkInstantiated)
+        {
+            hostingPort = port;
+            hostedObjects = networkInstantiated;
+        }
+
+        /// <summary>The other phone connects to this phone's server.</summary>
+        public static void Joins() { joined = true; }
+
+        /// <summary>The other phone calls an RPC on this phone's networked object with that view id.</summary>
+        public static void SendsRPC(int viewID, string method, params object[] args)
+        {
+            NetworkView view = EngineHost.SceneObjects().SelectMany(g => g.GetComponents<NetworkView>()).First(v => v.viewID == viewID);
+            view.CallHere(method, args);
+        }
+
+        internal static void Reset()
+        {
+            hostingPort = -1; hostedObjects = new string[0]; joined = false; Received.Clear();
+            Network.peerTypeField = NetworkPeerType.Disconnected;
+            Network.nextViewID = 1;
+        }
+    }
+
+    public static class Network
+    {
+        internal static NetworkPeerType peerTypeField;
+        internal static int nextViewID = 1;
+
+        public static NetworkPeerType peerType { get { return peerTypeField; } }
+
+        /// <summary>The other phones connected to this one.</summary>
+        public static NetworkPlayer[] connections
+        {
+            get
+            {
+                if (peerTypeField == NetworkPeerType.Client) return new[] { new NetworkPlayer("server") };
+                if (peerTypeField == NetworkPeerType.Server && OtherPhone.joined) return new[] { new NetworkPlayer("client") };
+                return new NetworkPlayer[0];
+            }
+        }
+
+        public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
+        {
+            peerTypeField = NetworkPeerType.Server;
+            return NetworkConnectionError.NoError;
+        }
+
+        /// <summary>Joins the other phone's server when it serves that port; its networked objects then arrive here.</summary>
+        public static NetworkConnectionError Connect(string[] IPs, int remotePort)
+        {
+            if (peerTypeField != NetworkPeerType.Disconnected) return NetworkConnectionError.NoError;
+            if (OtherPhone.hostingPort != remotePort) return NetworkConnectionError.ConnectionFailed;
+            peerTypeField = NetworkPeerType.Client;
+            foreach (string path in OtherPhone.hostedObjects)
+            {
+                var prefab = (GameObject)Resources.Load(path);
+                GameObject go = Object.Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
+                foreach (NetworkView v in go.GetComponentsInChildren<NetworkView>(true)) v.viewID = nextViewID++;
+            }
+            return NetworkConnectionError.NoError;
+        }
+
+        public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
+        {
+            Object copy = Object.Instantiate(prefab, position, rotation);
+            GameObject go = copy is Component c ? c.gameObject : (GameObject)copy;
+            foreach (NetworkView v in go.GetComponentsInChildren<NetworkView>(true)) v.viewID = nextViewID++;
+            OtherPhone.Received.Add("Instantiate(" + prefab.name + ")");
+            return copy;
+        }
+    }
+
+    public class NetworkView : Behaviour
+    {
+        public int viewID { get; internal set; }
+
+        public void RPC(string name, RPCMode mode, params object[] args)
+        {
+            bool here = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.peerType == NetworkPeerType.Server);
+            bool there = mode != RPCMode.Server || Network.peerType != NetworkPeerType.Server;
+            if (there) OtherPhone.Received.Add(name + "(" + string.Join(", ", args) + ")");
+            if (here) CallHere(name, args);
+        }
+
+        internal void CallHere(string name, object[] args)
+        {
+            foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = mb.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (m != null && m.GetCustomAttribute<RPC>() != null) EngineHost.Guard(mb, name, () => m.Invoke(mb, args));
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Networking.Match
+{
+}
+
+namespace UnityEngine.Networking
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SyncVarAttribute : Attribute { public string hook; }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class CommandAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public class ClientRpcAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class NetworkSettingsAttribute : Attribute { public int channel; public float sendInterval; }
+
+    public class NetworkBehaviour : MonoBehaviour
+    {
+        [NonSerialized] internal bool localPlayer;
+
+        /// <summary>This phone is the server: it started as host.</summary>
+        public bool isServer { get { return NetworkManager.hosting; } }
+        public bool isClient { get { return NetworkManager.running; } }
+        public bool isLocalPlayer { get { return localPlayer; } }
+        public virtual void OnStartLocalPlayer() { }
+    }
+
+    public class NetworkAnimator : Behaviour
+    {
+        [NonSerialized] public readonly List<int> autoSend = new List<int>();
+        public void SetParameterAutoSend(int index, bool value) { if (value) autoSend.Add(index); }
+    }
+
+    public class NetworkManager : MonoBehaviour
+    {
+        public static NetworkManager singleton;
+        internal static bool running, hosting;
+        [NonSerialized] GameObject localPlayer;
+
+        public string networkAddress = "localhost";
+        public int networkPort = 7777;
+        public GameObject playerPrefab;
+
+        protected virtual void Awake()
+        {
+            if (singleton == null) singleton = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
+        public void StartHost() { Begin(true); }
+        public void StartClient() { Begin(false); }
+        public void StopHost()
+        {
+            running = hosting = false;
+            if (localPlayer != null) Destroy(localPlayer);
+        }
+
+        void Begin(bool host)
+        {
+            running = true;
+            hosting = host;
+            SpawnPlayer();
+        }
+
+        /// <summary>Clones playerPrefab as this phone's local player.</summary>
+        void SpawnPlayer()
+        {
+            if (playerPrefab == null || localPlayer != null) return;
+            localPlayer = Instantiate(playerPrefab);
+            foreach (NetworkBehaviour nb in localPlayer.GetComponentsInChildren<NetworkBehaviour>(true))
+            {
+                nb.localPlayer = true;
+                EngineHost.Guard(nb, "OnStartLocalPlayer", nb.OnStartLocalPlayer);
+            }
+        }
+
+        /// <summary>A new scene brings the local player back, as the server respawns it there.</summary>
+        internal static void SceneLoaded()
+        {
+            if (running && singleton != null) singleton.SpawnPlayer();
+        }
+
+        internal static void Reset() { singleton = null; running = hosting = false; }
+    }
+}
