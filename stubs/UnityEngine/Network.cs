@@ -1,4 +1,4 @@
-// Stand-in for Unity's two networking layers. One process is one phone: nothing is dialled. The
+// Stand-in for Unity's legacy networking (Network, NetworkView, RPC). One process is one phone: nothing is dialled. The
 // other phone is put on the stand-in LAN by the host or a test (OtherPhone), and RPCs can be
 // handed in as if they came from it.
 using System;
@@ -122,93 +122,5 @@ namespace UnityEngine
                 if (m != null && m.GetCustomAttribute<RPC>() != null) EngineHost.Guard(mb, name, () => m.Invoke(mb, args));
             }
         }
-    }
-}
-
-namespace UnityEngine.Networking.Match
-{
-}
-
-namespace UnityEngine.Networking
-{
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SyncVarAttribute : Attribute { public string hook; }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class NetworkSettingsAttribute : Attribute { public int channel; public float sendInterval; }
-
-    public class NetworkBehaviour : MonoBehaviour
-    {
-        [NonSerialized] internal bool localPlayer;
-
-        /// <summary>This phone is the server: it started as host.</summary>
-        public bool isServer { get { return NetworkManager.hosting; } }
-        public bool isClient { get { return NetworkManager.running; } }
-        public bool isLocalPlayer { get { return localPlayer; } }
-        public virtual void OnStartLocalPlayer() { }
-    }
-
-    public class NetworkAnimator : Behaviour
-    {
-        [NonSerialized] public readonly List<int> autoSend = new List<int>();
-        public void SetParameterAutoSend(int index, bool value) { if (value) autoSend.Add(index); }
-    }
-
-    public class NetworkManager : MonoBehaviour
-    {
-        public static NetworkManager singleton;
-        internal static bool running, hosting;
-        [NonSerialized] GameObject localPlayer;
-
-        public string networkAddress = "localhost";
-        public int networkPort = 7777;
-        public GameObject playerPrefab;
-
-        protected virtual void Awake()
-        {
-            if (singleton == null) singleton = this;
-            DontDestroyOnLoad(gameObject);
-        }
-
-        public void StartHost() { Begin(true); }
-        public void StartClient() { Begin(false); }
-        public void StopHost()
-        {
-            running = hosting = false;
-            if (localPlayer != null) Destroy(localPlayer);
-        }
-
-        void Begin(bool host)
-        {
-            running = true;
-            hosting = host;
-            SpawnPlayer();
-        }
-
-        /// <summary>Clones playerPrefab as this phone's local player.</summary>
-        void SpawnPlayer()
-        {
-            if (playerPrefab == null || localPlayer != null) return;
-            localPlayer = Instantiate(playerPrefab);
-            foreach (NetworkBehaviour nb in localPlayer.GetComponentsInChildren<NetworkBehaviour>(true))
-            {
-                nb.localPlayer = true;
-                EngineHost.Guard(nb, "OnStartLocalPlayer", nb.OnStartLocalPlayer);
-            }
-        }
-
-        /// <summary>A new scene brings the local player back, as the server respawns it there.</summary>
-        internal static void SceneLoaded()
-        {
-            if (running && singleton != null) singleton.SpawnPlayer();
-        }
-
-        internal static void Reset() { singleton = null; running = hosting = false; }
     }
 }
