@@ -1,4 +1,157 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: plays the engine's part for one single-player game, from the start panel to the
+/// result and back home, printing what the screens show at each step.
+/// Arguments: [name] [leader] [guardian 1] [guardian 2] [special], as "&lt;number&gt;_&lt;type&gt;" card names.
+/// </summary>
 public static class Program
 {
-    public static void Main(string[] args) { }
+    public static int Main(string[] args)
+    {
+        string name = args.Length > 0 ? args[0] : "Raka";
+        string[] cards = { Arg(args, 1, "3_common"), Arg(args, 2, "1_rare"), Arg(args, 3, "5_common"), Arg(args, 4, "4_spesial") };
+
+        EngineHost.Quiet = true;
+        //GameServer.Plug();
+        Scenes.RegisterAll();
+        EngineHost.LoadScene("Menu");
+
+        EngineHost.Frame();
+        Show("Start panel");
+        EngineHost.RunUntil(() => Find("StartGameButton") != null, 10);
+        Show("Loading done: " + Text("LoadingProgress1"));
+        Click("StartGameButton");
+        EngineHost.Frame();
+        Show("Start pressed");
+
+        if (Find("Username") != null)
+        {
+            Find("InputUsername").GetComponent<InputField>().text = name;
+            Click("OK");
+            EngineHost.RunUntil(() => Find("MainMenu") != null, 5);
+            Show("Logged in as " + name + " (id " + FBData.idUser + "): " + Text("UsernameNotif"));
+        }
+        else Show("Already logged in as " + FBData.username + " (data in " + Application.persistentDataPath + ")");
+
+        Click("Play");
+        Click("PlayAlone");
+        EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 10);
+        EngineHost.Frame();
+        Show("Card scan: " + Text("TextGuide"));
+
+        foreach (string card in cards)
+        {
+            if (!Scenes.Scan(card))
+            {
+                Console.WriteLine("  the tracker knows no card " + card);
+                continue;
+            }
+            Show("Scanned " + card + ": " + Text("PopUpText"));
+            Click("OK");
+        }
+        Console.WriteLine("  leader " + ScanScript.leader + " " + ScanScript.leadertype + ", guardians " + ScanScript.guardian1 + " and " + ScanScript.guardian2 + ", special " + ScanScript.spesial);
+        Click("Continue");
+        EngineHost.RunUntil(() => EngineHost.CurrentScene == "game", 10);
+        EngineHost.Frame();
+        Show("Battle, guide shown");
+
+        EngineHost.Run(3.5f);
+        Click("NonAR");
+        string count = "";
+        EngineHost.RunUntil(() =>
+        {
+            string shown = Text("CountToStart");
+            if (shown != count) Console.WriteLine("  countdown: " + (count = shown));
+            return GameScript.startgame;
+        }, 10);
+        var gm = Find("GameManager").GetComponent<GM>();
+        EngineHost.Frame();
+        Console.WriteLine("  your leader " + gm.allyleader.name + " at " + gm.spawnpointally.name + ", attack " + gm.allyleader.GetComponent<movechar>().attacks
+            + "; computer leader " + gm.enemyleader.name + " with " + string.Join(" and ", gm.enemyleader.GetComponent<AIScript>().friends.Select(f => f.name)));
+        Show("Match started, clock " + Text("Time"));
+
+        EngineHost.Run(10f);
+        GameObject[] hand = GameObject.FindGameObjectsWithTag("cards");
+        var guardian = hand.Select(c => c.GetComponent<DragHandler>()).FirstOrDefault(d => d.enabled);
+        var special = hand.Select(c => c.GetComponent<healpotion>()).FirstOrDefault(h => h.enabled);
+        float side = gm.spawnpointally.transform.position.z > 0 ? 1 : -1;
+        if (guardian != null)
+        {
+            Drag(guardian, guardian, 10, 60 * side);
+            Console.WriteLine("  guardian dragged onto the land: " + gm.Allies.Length + " units on your side");
+        }
+        if (special != null)
+        {
+            Drag(special, special, 0, 60 * side);
+            Console.WriteLine("  special card dropped: " + special.spesial_skill_GO.name);
+        }
+        GameObject tower = gm.enemiesTower.First(t => t.GetComponent<TowerScript>().towerutama);
+        EngineHost.Tap(tower.transform.position.x, tower.transform.position.z);
+        EngineHost.Frame();
+        Show("Leader sent at " + tower.name + ", clock " + Text("Time"));
+
+        EngineHost.RunUntil(() => Find("ResultPanel") != null, 200);
+        Show("Result: score " + Text("GameScore") + ", experience " + Text("Experience") + ", total " + Text("TotalScore")
+            + ", leader level " + LeaderLevel() + ", exp " + Find("ExpBar").GetComponent<Slider>().value + "/" + Find("ExpBar").GetComponent<Slider>().maxValue);
+
+        Click("Home");
+        EngineHost.RunUntil(() => EngineHost.CurrentScene == "Menu", 10);
+        EngineHost.Frame();
+        Show("Home");
+        return 0;
+    }
+
+    static string Arg(string[] args, int i, string fallback) { return args.Length > i ? args[i] : fallback; }
+
+    static GameObject Find(string name) { return GameObject.Find(name); }
+
+    static string Text(string name)
+    {
+        GameObject go = EngineHost.SceneObjects().FirstOrDefault(o => o.name == name && o.GetComponent<Text>() != null);
+        return go == null ? "" : go.GetComponent<Text>().text;
+    }
+
+    static void Click(string name)
+    {
+        GameObject button = EngineHost.SceneObjects().LastOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<Button>() != null);
+        Console.WriteLine("> " + name);
+        button.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>Drags a hand card from its slot onto the land at world x, z, and lets go.</summary>
+    static void Drag(IBeginDragHandler begin, Component card, float x, float z)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        EngineHost.Pointer(0, 0, true);
+        begin.OnBeginDrag(data);
+        EngineHost.Pointer(x, z);
+        ((IDragHandler)card).OnDrag(data);
+        ((IEndDragHandler)card).OnEndDrag(data);
+        EngineHost.Frame();
+    }
+
+    static int LeaderLevel()
+    {
+        switch (ScanScript.leadertype)
+        {
+            case "rare": return ChangeScenes.charrarelvl[ScanScript.leader];
+            case "unique": return ChangeScenes.charuniquelvl[ScanScript.leader];
+            default: return ChangeScenes.charcommonlvl[ScanScript.leader];
+        }
+    }
+
+    /// <summary>Prints the step and the panels open on the screen.</summary>
+    static void Show(string step)
+    {
+        GameObject canvas = Find("Canvas");
+        string open = canvas == null ? "" : string.Join(", ", canvas.GetComponentsInChildren<Transform>()
+            .Where(t => t.parent == canvas.transform).Select(t => t.name));
+        Console.WriteLine("[" + EngineHost.CurrentScene + "] " + step);
+        Console.WriteLine("  open: " + open);
+    }
 }

@@ -15,7 +15,7 @@ public class spesialskill : MonoBehaviour {
     public string nama_skill;
     public bool slowdown;
     /// <summary>
-    /// Static: shared by every skill instance and kept across casts.
+    /// Static: shared by every skill instance; slowtrap empties it once its targets are restored.
     /// </summary>
     public static List<GameObject> targetenemy = new List<GameObject>();
     public static List<GameObject> effectenemy= new List<GameObject>();
@@ -249,7 +249,7 @@ public class spesialskill : MonoBehaviour {
         yield return new WaitForSeconds(8f);
         for (int i = 0; i < targetenemy.Count; i++)
         {
-            if (targetenemy != null)
+            if (targetenemy[i] != null)
             {
                 targetenemy[i].GetComponent<NavMeshAgent>().speed *= 2;
                 targetenemy[i].GetComponent<NavMeshAgent>().angularSpeed *= 2;
@@ -257,6 +257,7 @@ public class spesialskill : MonoBehaviour {
                 targetenemy[i].GetComponent<Animator>().speed = 1f;
             }
         }
+        targetenemy.Clear();
         
         Destroy(this.gameObject);
 

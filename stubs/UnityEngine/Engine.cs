@@ -137,8 +137,11 @@ namespace UnityEngine
 
         static void DoLoad(string name)
         {
-            foreach (GameObject root in roots.ToList())
-                if (!root.keptOnLoad) DestroyNow(root);
+            List<GameObject> unloaded = roots.Where(r => !r.keptOnLoad).ToList();
+            foreach (GameObject go in SceneObjects().Where(g => unloaded.Contains(Root(g))).ToList())
+                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+                    if (mb.awoken) Send(mb, "OnDestroy");
+            foreach (GameObject root in unloaded) DestroyNow(root, false);
             CurrentScene = name;
             if (scenes.TryGetValue(name, out SceneEntry entry))
             {
@@ -168,6 +171,7 @@ namespace UnityEngine
             Time.Advance(dt);
             mouseDown = tapPending;
             tapPending = false;
+            RunDestroys();
 
             List<MonoBehaviour> behaviours = LiveBehaviours();
             foreach (MonoBehaviour mb in behaviours)
@@ -199,12 +203,7 @@ namespace UnityEngine
                 else op.progressField = Mathf.Min(op.progressField + 0.3f, 0.9f);
             }
 
-            foreach (Pending p in destroys.ToList())
-                if (p.due <= Time.time)
-                {
-                    destroys.Remove(p);
-                    DestroyNow(p.target);
-                }
+            RunDestroys();
             if (levelToLoad != null)
             {
                 string level = levelToLoad;
@@ -387,14 +386,31 @@ namespace UnityEngine
             destroys.Add(new Pending { target = target, due = Time.time + t });
         }
 
-        static void DestroyNow(Object target)
+        static void RunDestroys()
+        {
+            foreach (Pending p in destroys.ToList())
+                if (p.due <= Time.time + 1e-5f)
+                {
+                    destroys.Remove(p);
+                    DestroyNow(p.target);
+                }
+        }
+
+        static GameObject Root(GameObject go)
+        {
+            while (go.transform.parentField != null) go = go.transform.parentField.gameObject;
+            return go;
+        }
+
+        static void DestroyNow(Object target, bool notify = true)
         {
             if (!Object.Alive(target)) return;
             if (target is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-                    if (mb.awoken) Send(mb, "OnDestroy");
+                foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject, notify);
+                if (notify)
+                    foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+                        if (mb.awoken) Send(mb, "OnDestroy");
                 foreach (Component c in go.components) c.destroyed = true;
                 go.destroyed = true;
                 if (go.transform.parentField != null) go.transform.parentField.children.Remove(go.transform);

@@ -131,6 +131,20 @@ namespace UnityEngine
                     f.SetValue(to, Map(f.GetValue(from), map));
                 }
             }
+            Deserialize(to);
+        }
+
+        /// <summary>As Unity loads a component: serialized strings, arrays and lists are never null.</summary>
+        internal static void Deserialize(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) != null) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
         }
 
         static object Map(object value, Dictionary<Object, Object> map)
@@ -246,6 +260,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.Deserialize(c);
             if (type.Namespace == "UnityEngine.UI" && !(transform is RectTransform)) MakeRect();
             Attach(c);
             if (c is MonoBehaviour mb && activeInHierarchy && !isPrefab) mb.DoAwake();

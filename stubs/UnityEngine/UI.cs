@@ -16,6 +16,7 @@ namespace UnityEngine.Events
         [NonSerialized] protected readonly List<Delegate> listeners = new List<Delegate>();
 
         public void RemoveAllListeners() { listeners.Clear(); }
+        internal void AddVoid(UnityAction call) { listeners.Add(call); }
         public int GetListenerCount() { return listeners.Count; }
 
         /// <summary>A copy for a cloned object: listeners on objects of the cloned hierarchy move to their copies.</summary>
@@ -48,8 +49,18 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> a in listeners.ToList()) a(arg0);
+            foreach (Delegate d in listeners.ToList())
+            {
+                if (d is UnityAction<T0> a) a(arg0);
+                else ((UnityAction)d)();
+            }
         }
+    }
+
+    /// <summary>Wires a method with no argument to an event, as a scene's inspector does.</summary>
+    public static class UnityEventTools
+    {
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) { unityEvent.AddVoid(call); }
     }
 }
 
@@ -95,7 +106,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
+        [SerializeField] float m_FillAmount = 1f;
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp(value, 0f, 1f); } }
     }
 
     public class Selectable : EventSystems.UIBehaviour
@@ -214,9 +226,10 @@ namespace UnityEngine.AI
         public float remainingDistance { get { return hasDestination ? Vector3.Distance(transform.position, destination) : 0f; } }
         public Vector3 velocity { get { return hasDestination && !stopped ? (destination - transform.position).normalized * speed : Vector3.zero; } }
 
+        /// <summary>The agent keeps to the ground it stands on: the destination takes its height.</summary>
         public bool SetDestination(Vector3 target)
         {
-            destination = target;
+            destination = new Vector3(target.x, transform.position.y, target.z);
             hasDestination = true;
             return true;
         }
@@ -227,7 +240,7 @@ namespace UnityEngine.AI
         {
             if (!hasDestination || stopped) return;
             transform.position = Vector3.MoveTowards(transform.position, destination, speed * deltaTime);
-            if (Vector3.Distance(transform.position, destination) <= Math.Max(stoppingDistance, 1e-3f)) hasDestination = false;
+            if (remainingDistance <= Math.Max(stoppingDistance, 1e-3f)) hasDestination = false;
         }
     }
 }
