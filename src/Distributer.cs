@@ -2,22 +2,22 @@ using UnityEngine;
 
 public class Distributer : MonoBehaviour {
 
-    private NetworkManagerEL networkManager;
+    private GameObject networkManager;
 
 	// Use this for initialization
 	void Start () {
 
         
-        networkManager = GameObject.FindGameObjectWithTag("GameController").GetComponent<NetworkManagerEL>();
+        networkManager = GameObject.FindGameObjectWithTag("GameController");
 	
 	}
     /// <summary>
-    /// This is the remote RPC entry point. It passes received chat text to NetworkManagerEL.
+    /// This is the remote RPC entry point. It passes received text to the manager on the GameController object.
     /// </summary>
     [RPC]
 	void DistributeMessage(string message)
     {
-        networkManager.GetMessageOfDistributer(message);
+        networkManager.SendMessage("GetMessageOfDistributer", message);
 
     }
 }

@@ -249,7 +249,7 @@ public class NetworkManager0 : MonoBehaviour {
                         break;
                     else
                     {
-                        TurnOnHotSpot("proteos_kingdoms");
+                        TurnOnHotSpot("proteos_kingdom");
                     }
                 }
 

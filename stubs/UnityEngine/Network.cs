@@ -110,7 +110,7 @@ namespace UnityEngine
         {
             bool here = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.peerType == NetworkPeerType.Server);
             bool there = mode != RPCMode.Server || Network.peerType != NetworkPeerType.Server;
-            if (there) OtherPhone.Received.Add(name + "(" + string.Join(", ", args) + ")");
+            if (there && Network.connections.Length > 0) OtherPhone.Received.Add(name + "(" + string.Join(", ", args) + ")");
             if (here) CallHere(name, args);
         }
 
