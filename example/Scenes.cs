@@ -320,7 +320,7 @@ public static class Scenes
         var es = new GameObject("EventSystem");
         var gs = es.AddComponent<GameScript>();
         Loading(es);
-        es.AddComponent<Handle>().enabled = ChangeScenes.multiplayer;
+        es.AddComponent<Handle>();
         Sounds(es, "LoadVolumeInGame");
         gs.eventSystem = es;
         gs.guide_timer = 3f;

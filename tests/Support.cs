@@ -54,4 +54,55 @@ public abstract class GameTest : IDisposable
 
     /// <summary>The errors the scripts logged, for a test to assert none.</summary>
     protected static List<string> Errors { get { return EngineHost.Errors; } }
+
+    protected static GameObject Find(string name) { return GameObject.Find(name); }
+
+    /// <summary>The text of the scene's Text object of that name, shown or not.</summary>
+    protected static string TextOf(string name)
+    {
+        return EngineHost.SceneObjects().First(o => o.name == name && o.GetComponent<UnityEngine.UI.Text>() != null).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    /// <summary>Presses the shown button of that name (the last one, when panels share a name).</summary>
+    protected static void Click(string name)
+    {
+        EngineHost.SceneObjects().Last(o => o.name == name && o.activeInHierarchy && o.GetComponent<UnityEngine.UI.Button>() != null)
+            .GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
+    /// <summary>Starts the game at the menu, with the game server plugged in.</summary>
+    protected static void StartAtMenu()
+    {
+        GameServer.Plug();
+        Scenes.RegisterAll();
+        EngineHost.LoadScene("Menu");
+        EngineHost.Frame();
+    }
+
+    /// <summary>From the menu, the card scan of a single-player game, each card scanned and confirmed with OK.</summary>
+    protected static void ScanForSinglePlayer(params string[] cards)
+    {
+        StartAtMenu();
+        Click("PlayAlone");
+        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
+        EngineHost.Frame();
+        foreach (string card in cards)
+        {
+            Assert.True(Scenes.Scan(card));
+            Click("OK");
+        }
+    }
+
+    /// <summary>Scans the cards, continues into "game", plays non-AR through the countdown until GM has set up; returns GM.</summary>
+    protected static GM StartBattle(params string[] cards)
+    {
+        ScanForSinglePlayer(cards);
+        Click("Continue");
+        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "game", 5));
+        EngineHost.Frame();
+        Click("NonAR");
+        Assert.True(EngineHost.RunUntil(() => GameScript.startgame, 10));
+        EngineHost.Frame();
+        return Find("GameManager").GetComponent<GM>();
+    }
 }
