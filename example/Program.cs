@@ -17,7 +17,7 @@ public static class Program
         string[] cards = { Arg(args, 1, "3_common"), Arg(args, 2, "1_rare"), Arg(args, 3, "5_common"), Arg(args, 4, "4_spesial") };
 
         EngineHost.Quiet = true;
-        //GameServer.Plug();
+        GameServer.Plug();
         Scenes.RegisterAll();
         EngineHost.LoadScene("Menu");
 
