@@ -96,6 +96,8 @@ public static class Scenes
         settings.buttoncancelSlider = Panel("SoundSlider", cs.Setting.transform, true).AddComponent<Slider>();
         settings.BGMToggle = Panel("BGMToggle", cs.Setting.transform, true).AddComponent<Toggle>();
         settings.buttoncancelToggle = Panel("SoundToggle", cs.Setting.transform, true).AddComponent<Toggle>();
+        settings.BGMSlider.value = settings.buttoncancelSlider.value = 1f;
+        settings.BGMToggle.isOn = settings.buttoncancelToggle.isOn = true;
         settings.BGMSlider.onValueChanged.AddListener(v => settings.VolumeChanged());
         settings.buttoncancelSlider.onValueChanged.AddListener(v => settings.VolumeChanged());
         settings.BGMToggle.onValueChanged.AddListener(on => settings.VolumeToggledBGM());

@@ -27,6 +27,14 @@ public abstract class GameTest : IDisposable
         RestoreStatics();
     }
 
+    /// <summary>Quits and starts the player again on the same device: the data folder stays.</summary>
+    protected static void Restart()
+    {
+        EngineHost.Reset();
+        EngineHost.Quiet = true;
+        RestoreStatics();
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();
@@ -83,7 +91,7 @@ public abstract class GameTest : IDisposable
     protected static void ScanForSinglePlayer(params string[] cards)
     {
         StartAtMenu();
-        Click("PlayAlone");
+        Find("EventSystem").GetComponent<ChangeScenes>().playalone();
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
         foreach (string card in cards)

@@ -54,8 +54,8 @@ namespace UnityEngine
             foreach (var pair in values) obj[pair.Key] = pair.Value?.DeepClone();
             File.WriteAllText(FilePath, obj.ToJsonString());
         }
-        public static void SetInt(string key, int value) { Set(key, JsonValue.Create(value)); }
-        public static void SetFloat(string key, float value) { Set(key, JsonValue.Create(value)); }
+        public static void SetInt(string key, int value) { Set(key, JsonValue.Create((double)value)); }
+        public static void SetFloat(string key, float value) { Set(key, JsonValue.Create((double)value)); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) ? (int)v.GetValue<double>() : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
