@@ -61,7 +61,7 @@ namespace GS
             WWW download = new WWW(url + "update_fb.php", form);
             yield return download;
 
-            ChangeScenes scenes = GameObject.Find("EventSystem").GetComponent<ChangeScenes>();
+            ChangeScenes scenes = Scenes();
             if (!friendsList)
             {
                 scenes.ConnectFB.SetActive(false);
@@ -75,17 +75,22 @@ namespace GS
             }
         }
 
+        ChangeScenes Scenes()
+        {
+            return GameObject.Find("EventSystem").GetComponent<ChangeScenes>();
+        }
+
         public void GetFriendsInfoAR()
         {
-            GetFriends(GameObject.Find("GlobalAndFriend").GetComponent<Invites>().friendBar, "ContentInviteFriends", true);
+            GetFriends(Scenes().GlobalAndFriend.GetComponent<Invites>().friendBar, "ContentInviteFriends", true);
         }
         public void GetFriendsInfoARHoFFriends()
         {
-            GetFriends(GameObject.Find("Hof").GetComponent<leaderboard>().friendBar, "ContentHoFFriends", false);
+            GetFriends(Scenes().Hof.GetComponent<leaderboard>().friendBar, "ContentHoFFriends", false);
         }
         public void GetFriendsInfoARFriendsList()
         {
-            GetFriends(GameObject.Find("Friends").GetComponent<loadfriendslist>().friendBar, "ContentFriendsList", false);
+            GetFriends(Scenes().Friends.GetComponent<loadfriendslist>().friendBar, "ContentFriendsList", false);
         }
 
         void GetFriends(GameObject friendBar, string content, bool selectable)
