@@ -80,9 +80,8 @@ public class healpotion : MonoBehaviour , IBeginDragHandler, IDragHandler, IEndD
                 ally.GetComponent<AIScript>().enabled = false;
             }
         } else {
-            // In multiplayer the skill object is spawned through the player script, so
-            // spesial_skill stays null here and OnDrag returns early.
-            GM.GetComponent<GM>().player.GetComponent<ExamplePlayerScript>().spawnspesialattack();
+            // In multiplayer the skill object is made through the player script.
+            spesial_skill = GM.GetComponent<GM>().player.GetComponent<ExamplePlayerScript>().spawnspesialattack();
 
 
         }
@@ -133,7 +132,6 @@ public class healpotion : MonoBehaviour , IBeginDragHandler, IDragHandler, IEndD
                 GM.GetComponent<GM>().player.GetComponent<ExamplePlayerScript>().activatespesialattack();
             }
             Destroy(ally);
-            // Null in multiplayer, where the skill was never set here, so this line would throw.
             spesial_skill.SetActive(true);
             spesial_skill.GetComponent<spesialskill>().enabled = true;
             cooldownUI.SetActive(true);

@@ -28,7 +28,6 @@ namespace UnityEngine.Networking
 
         /// <summary>This phone is the server: it started as host.</summary>
         public bool isServer { get { return NetworkManager.hosting; } }
-        public bool isClient { get { return NetworkManager.running; } }
         public bool isLocalPlayer { get { return localPlayer; } }
         public virtual void OnStartLocalPlayer() { }
     }
