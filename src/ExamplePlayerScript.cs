@@ -79,7 +79,8 @@ public class ExamplePlayerScript : NetworkBehaviour
 		CmdSpesialattack (ScanScript.spesial, spesial.transform.position, spesial.tag);
 	}
 
-	// The server has applied the hit already; the other phone takes it by name.
+	// The host has applied its hit already and passes it on to the client; a client's hit goes to
+	// the server. There the unit or tower of that name takes it.
 	public void changehealth(string name, int damage)
 	{
 		if (isServer) {
@@ -143,6 +144,7 @@ public class ExamplePlayerScript : NetworkBehaviour
 		m.enabled = true;
 		GameObject aura = Instantiate (manager.prefabaura, leader.transform.position, leader.transform.rotation);
 		aura.transform.SetParent (leader.transform);
+		// meteorraid reads this phone's leader.
 		if (isLocalPlayer) {
 			manager.allyleader = leader;
 		}

@@ -7,12 +7,14 @@ public class startnetwork : MonoBehaviour {
 	public void server()
 	{
 		serveratauclient = "server";
+		ChangeScenes.multiplayer = true;
 		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
 	}
 
 	public void client()
 	{
 		serveratauclient = "client";
+		ChangeScenes.multiplayer = true;
 		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
 	}
 

@@ -1,8 +1,10 @@
 // Stand-in for UNET (UnityEngine.Networking): one process is one phone. StartHost makes it the
 // server, StartClient a client; either clones playerPrefab as this phone's local player.
-// [Command] and [ClientRpc] methods run as plain calls on this phone.
+// [Command] and [ClientRpc] methods run as plain calls on this phone; OtherPlayer hands in the
+// host's ClientRpc calls.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Networking.Match
 {
@@ -30,6 +32,17 @@ namespace UnityEngine.Networking
         public bool isServer { get { return NetworkManager.hosting; } }
         public bool isLocalPlayer { get { return localPlayer; } }
         public virtual void OnStartLocalPlayer() { }
+    }
+
+    /// <summary>Hook: the host's [ClientRpc] call reaches this phone, a client.</summary>
+    public static class OtherPlayer
+    {
+        public static void Calls(NetworkBehaviour target, string method, params object[] args)
+        {
+            MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (NetworkManager.hosting || m.GetCustomAttribute<ClientRpcAttribute>() == null) throw new InvalidOperationException(method + " is no ClientRpc to this client");
+            EngineHost.Guard(target, method, () => m.Invoke(target, args));
+        }
     }
 
     public class NetworkAnimator : Behaviour

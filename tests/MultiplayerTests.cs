@@ -1,0 +1,171 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 23-25: direct host and join, the network game start, the multiplayer battle.</summary>
+public class MultiplayerTests : GameTest
+{
+    static GameObject UI(string name, Transform parent = null)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null) go.transform.SetParent(parent);
+        return go;
+    }
+
+    static GameObject PlayerPrefab() { return EngineHost.Prefab("Player", typeof(ExamplePlayerScript)); }
+
+    static ExamplePlayerScript LocalPlayer() { return Find("Player(Clone)").GetComponent<ExamplePlayerScript>(); }
+
+    [Fact]
+    public void DirectHostAndJoin()
+    {
+        EngineHost.RegisterScene("Connect", () =>
+        {
+            UI("ButtonStartHost").AddComponent<Button>();
+            UI("ButtonJoinGame").AddComponent<Button>();
+            UI("Text", UI("InputFieldIPAddress").AddComponent<InputField>().transform).AddComponent<Text>();
+        });
+        EngineHost.RegisterScene("Room", () => UI("DisconnectButton").AddComponent<Button>());
+        var manager = new GameObject("NetworkManager").AddComponent<NetworkManagerCustom>();
+        manager.playerPrefab = PlayerPrefab();
+        manager.networkPort = 1;
+
+        EngineHost.LoadScene("Connect");
+        EngineHost.Run(0.6f);
+        Click("ButtonStartHost");
+        Assert.Equal(7777, NetworkManager.singleton.networkPort);
+        Assert.True(LocalPlayer().isServer && LocalPlayer().isLocalPlayer);
+
+        EngineHost.LoadScene("Room");
+        EngineHost.Run(1.1f);
+        Assert.True(LocalPlayer().isServer); // the player comes with the new scene
+        Click("DisconnectButton");
+        EngineHost.Frame();
+        Assert.Null(Find("Player(Clone)"));
+
+        EngineHost.LoadScene("Connect");
+        EngineHost.Run(0.6f);
+        Find("InputFieldIPAddress").transform.Find("Text").GetComponent<Text>().text = "10.0.0.7";
+        Click("ButtonJoinGame");
+        Assert.Equal("10.0.0.7", NetworkManager.singleton.networkAddress);
+        Assert.False(LocalPlayer().isServer);
+        Assert.Same(manager, NetworkManager.singleton);
+        Assert.Empty(Errors);
+    }
+
+    /// <summary>At the menu of a player already logged in, with the mode panel open.</summary>
+    static void AtChooseMode()
+    {
+        ChangeScenes.isPlaying = true;
+        StartAtMenu();
+        Click("Play");
+    }
+
+    [Theory]
+    [InlineData("PlayLAN"), InlineData("Server"), InlineData("Client")]
+    public void NetworkGameStart(string button)
+    {
+        AtChooseMode();
+        var start = new GameObject("StartNetwork").AddComponent<startnetwork>();
+        start.eventSystem = Find("EventSystem");
+        UI("Server", Find("ChooseMode").transform).AddComponent<Button>().onClick.AddListener(start.server);
+        UI("Client", Find("ChooseMode").transform).AddComponent<Button>().onClick.AddListener(start.client);
+        Click(button);
+        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
+        Assert.True(ChangeScenes.multiplayer);
+        Assert.Equal(button == "PlayLAN" ? null : button.ToLower(), startnetwork.serveratauclient);
+        Assert.Empty(Errors);
+    }
+
+    /// <summary>The lobby hosts or joins, the LAN button opens the scan, the cards are scanned, "game 1" starts non-AR.</summary>
+    static GM StartMultiplayerBattle(bool host)
+    {
+        AtChooseMode();
+        var lobby = new GameObject("rede");
+        lobby.AddComponent<NetworkManager>().playerPrefab = PlayerPrefab();
+        if (host) lobby.AddComponent<CaptainsMess>().StartHosting();
+        else lobby.AddComponent<CaptainsMess>().AutoConnect();
+        Click("PlayLAN");
+        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
+        EngineHost.Frame();
+        foreach (string card in new[] { "2_common", "1_common", "3_common", "2_spesial" })
+        {
+            Assert.True(Scenes.Scan(card));
+            Click("OK");
+        }
+        Click("Continue");
+        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "game 1", 5));
+        EngineHost.Frame();
+        Click("NonAR");
+        Assert.True(EngineHost.RunUntil(() => GameScript.startgame, 10));
+        EngineHost.Frame();
+        return Find("GameManager").GetComponent<GM>();
+    }
+
+    [Theory]
+    [InlineData(true), InlineData(false)]
+    public void MultiplayerBattle(bool host)
+    {
+        string side = host ? "ally" : "enemy", foe = host ? "enemy" : "ally";
+        GM gm = StartMultiplayerBattle(host);
+        ExamplePlayerScript player = LocalPlayer();
+        Assert.Same(player.gameObject, gm.player);
+        GameObject leader = player.leader;
+        Assert.Equal("char2_common(Clone)", leader.name);
+        Assert.Equal(side, leader.tag);
+        Assert.Equal((host ? gm.spawnpoint1 : gm.spawnpoint2).transform.position, leader.transform.position);
+        Assert.Same(gm.transform, leader.transform.parent);
+        Assert.Same(player.gameObject, leader.GetComponent<movechar>().player);
+        Assert.Contains(leader, host ? gm.Allies : gm.Enemies);
+
+        // The other phone's guardian, as it shows here, next to this phone's leader.
+        GameObject other = Object.Instantiate(gm.chars[5], leader.transform.position + new Vector3(0, 0, host ? 4 : -4), Quaternion.identity);
+        other.tag = foe;
+        other.transform.SetParent(gm.transform);
+        other.GetComponent<AIScript>().enabled = true;
+        other.GetComponent<AIScript>().player = other.GetComponent<movechar>().player = gm.player;
+        gm.findplayers();
+        EngineHost.Frame();
+        AIScript hit = other.GetComponent<AIScript>();
+        Assert.True(EngineHost.RunUntil(() => hit.currenthp < hit.hp, 3));
+        Assert.Equal(hit.hp - leader.GetComponent<movechar>().attacks, hit.currenthp); // once, on the server's side
+        Assert.True(EngineHost.RunUntil(() => other == null, 15));
+
+        DragHandler card = gm.card1.GetComponent<DragHandler>();
+        Assert.True(EngineHost.RunUntil(() => card.aktif, 10));
+        card.OnBeginDrag(null);
+        card.OnEndDrag(null);
+        GameObject guardian = GameObject.FindGameObjectsWithTag(side)[1];
+        Assert.Equal("char1_common(Clone)", guardian.name);
+        Assert.True(guardian.GetComponent<AIScript>().enabled);
+        Assert.Same(player.gameObject, guardian.GetComponent<AIScript>().player);
+        Assert.Same(gm.transform, guardian.transform.parent);
+
+        healpotion special = gm.card3.GetComponent<healpotion>();
+        special.OnBeginDrag(null);
+        EngineHost.Pointer(10, -20);
+        special.OnDrag(null);
+        special.OnEndDrag(null);
+        Assert.True(player.spesial.activeSelf && player.spesial.GetComponent<spesialskill>().enabled);
+        Assert.Equal(side + "SA", player.spesial.tag);
+        Assert.Equal(new Vector3(10, -0.1f, -20), player.spesial.transform.position); // on the land
+        EngineHost.Run(1.5f); // the meteors fall after 1 s
+        Assert.Empty(Errors);
+
+        // This phone's leader falls (on the host by the server's hit, on the client as the host passes it on).
+        if (host) leader.GetComponent<movechar>().hpslider(5000);
+        else OtherPlayer.Calls(player, "RpcDamage", leader.name, 5000);
+        Assert.True(EngineHost.RunUntil(() => leader == null, 2));
+        EngineHost.Run(9.5f);
+        Assert.True(player.leader == null);
+        Assert.True(EngineHost.RunUntil(() => player.leader != null, 1));
+        Assert.Equal(side, player.leader.tag);
+
+        // The viruzon main tower falls: the host wins by its leader's attack, the client loses.
+        if (host) EngineHost.Tap(0, 75);
+        else OtherPlayer.Calls(player, "RpcDamage", "ViruzonTower_2", 600);
+        Assert.True(EngineHost.RunUntil(() => Find(host ? "Win" : "Lose") != null, 40));
+        Assert.Empty(Errors);
+    }
+}
