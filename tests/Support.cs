@@ -83,7 +83,7 @@ public abstract class GameTest : IDisposable
     protected static void ScanForSinglePlayer(params string[] cards)
     {
         StartAtMenu();
-        Click("PlayAlone");
+        Find("EventSystem").GetComponent<ChangeScenes>().playalone();
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
         foreach (string card in cards)
