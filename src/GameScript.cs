@@ -61,6 +61,7 @@ public class GameScript : MonoBehaviour {
     {
         Time.timeScale = 1;
         guide = true;
+        startgame = false;
         countdown = 180;
         gameoverbool = false;
         FBData.gamescore = 0;

@@ -175,7 +175,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    [Fact(Skip = "src bug: GameScript.Start does not reset the static startgame, so a replay skips the guide and runs the clock before the countdown")]
+    [Fact]
     public void ReplayStartsWithTheGuideAndTheClockStill()
     {
         GM gm = Battle("3_common");
@@ -424,7 +424,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    [Fact(Skip = "src bug: frozentorn destroys itself at 8 s, the moment its thaw is due, so the thaw never runs")]
+    [Fact]
     public void FrozenTornThawsAfterEightSeconds()
     {
         AIScript foe;

@@ -21,7 +21,7 @@ namespace UnityEngine
 
     public static class EngineHost
     {
-        class Pending { public Object target; public float due; }
+        class Pending { public Object target; public float due; public bool timed; }
         class Invocation { public MonoBehaviour owner; public MethodInfo method; public float due; public float repeat; }
         class SceneEntry { public int index; public Action build; }
 
@@ -171,7 +171,7 @@ namespace UnityEngine
             Time.Advance(dt);
             mouseDown = tapPending;
             tapPending = false;
-            RunDestroys();
+            RunDestroys(false);
 
             List<MonoBehaviour> behaviours = LiveBehaviours();
             foreach (MonoBehaviour mb in behaviours)
@@ -203,7 +203,7 @@ namespace UnityEngine
                 else op.progressField = Mathf.Min(op.progressField + 0.3f, 0.9f);
             }
 
-            RunDestroys();
+            RunDestroys(true);
             if (levelToLoad != null)
             {
                 string level = levelToLoad;
@@ -383,13 +383,14 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object target, float t)
         {
-            destroys.Add(new Pending { target = target, due = Time.time + t });
+            destroys.Add(new Pending { target = target, due = Time.time + t, timed = t > 0 });
         }
 
-        static void RunDestroys()
+        /// <summary>At the end of a frame every due destroy; at its start only those asked for at once between frames.</summary>
+        static void RunDestroys(bool endOfFrame)
         {
             foreach (Pending p in destroys.ToList())
-                if (p.due <= Time.time + 1e-5f)
+                if (p.due <= Time.time + 1e-5f && (endOfFrame || !p.timed))
                 {
                     destroys.Remove(p);
                     DestroyNow(p.target);
