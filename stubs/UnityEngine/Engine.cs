@@ -300,11 +300,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in routines.Where(r => r.owner == (object)owner).ToList()) { c.done = true; routines.Remove(c); }
-        }
-
         static void Resume(Coroutine c)
         {
             c.waitingOn = null;
@@ -365,7 +360,6 @@ namespace UnityEngine
         {
             invocations.Add(new Invocation { owner = owner, method = method, due = Time.time + time, repeat = repeat });
         }
-        internal static void CancelInvokes(MonoBehaviour owner) { invocations.RemoveAll(i => i.owner == (object)owner); }
 
         static void RunInvokes()
         {

@@ -60,7 +60,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) ? (int)v.GetValue<double>() : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out var v) ? (float)v.GetValue<double>() : defaultValue; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
     }
 
     /// <summary>JSON over public and [SerializeField] fields, as Unity's JsonUtility.</summary>
@@ -193,7 +192,6 @@ namespace UnityEngine
         public float volume = 1f;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class Rigidbody : Component
@@ -274,8 +272,6 @@ namespace UnityEngine
         public void Play(string stateName) { state = stateName; time = 0f; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) ? (int)v : 0; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { normalizedTime = time }; }
         internal override void EngineTick(float deltaTime) { time += deltaTime * speed; }
     }

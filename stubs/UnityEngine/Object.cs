@@ -194,7 +194,6 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return tagField; } set { tagField = value; } }
-        public int layer { get; set; }
         public bool activeSelf { get { return activeSelfField; } }
         public bool activeInHierarchy
         {
@@ -328,7 +327,6 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isActiveAndEnabled { get { return m_Enabled && go != null && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -362,8 +360,6 @@ namespace UnityEngine
             MethodInfo m = FindMethod(methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-        public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this); }
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 
         MethodInfo FindMethod(string methodName)
         {
@@ -377,12 +373,11 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { EngineHost.Invoke(this, FindMethod(methodName), time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.Invoke(this, FindMethod(methodName), time, repeatRate); }
-        public void CancelInvoke() { EngineHost.CancelInvokes(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform parentField;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -390,13 +385,8 @@ namespace UnityEngine
         public Vector3 position { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Vector3 localPosition { get { return parentField == null ? position : position - parentField.position; } set { position = parentField == null ? value : parentField.position + value; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Transform parent { get { return parentField; } set { SetParent(value); } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)

@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { listeners.Clear(); }
         internal void AddVoid(UnityAction call) { listeners.Add(call); }
-        public int GetListenerCount() { return listeners.Count; }
 
         /// <summary>A copy for a cloned object: listeners on objects of the cloned hierarchy move to their copies.</summary>
         internal UnityEventBase CloneWith(IDictionary<Object, Object> map)
@@ -36,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke()
         {
             foreach (UnityAction a in listeners.ToList()) a();
@@ -46,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in listeners.ToList())
@@ -110,10 +107,7 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp(value, 0f, 1f); } }
     }
 
-    public class Selectable : EventSystems.UIBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : EventSystems.UIBehaviour { }
 
     public class Button : Selectable
     {
