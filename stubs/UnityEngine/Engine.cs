@@ -180,7 +180,7 @@ namespace UnityEngine
                     mb.started = true;
                     Send(mb, "Start");
                 }
-            foreach (MonoBehaviour mb in LiveBehaviours())
+            foreach (MonoBehaviour mb in behaviours)
                 if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed)
                     Send(mb, "Update");
 
@@ -239,7 +239,8 @@ namespace UnityEngine
             return list;
         }
 
-        static void Send(MonoBehaviour mb, string message, params object[] args)
+        /// <summary>Calls the script's method of that name, as Unity sends a message; a returned IEnumerator runs as a coroutine.</summary>
+        internal static void Send(MonoBehaviour mb, string message, params object[] args)
         {
             var key = (mb.GetType(), message);
             if (!messages.TryGetValue(key, out MethodInfo m))

@@ -281,7 +281,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             foreach (Component c in components.ToList())
-                if (c is MonoBehaviour mb) mb.CallByName(methodName, value == null ? new object[0] : new[] { value });
+                if (c is MonoBehaviour mb) EngineHost.Send(mb, methodName, value == null ? new object[0] : new[] { value });
         }
 
         public static GameObject Find(string name)
@@ -337,21 +337,7 @@ namespace UnityEngine
         {
             if (awoken) return;
             awoken = true;
-            EngineHost.Guard(this, "Awake", () => CallByName("Awake", new object[0]));
-        }
-
-        internal bool CallByName(string methodName, object[] args)
-        {
-            for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
-                if (m == null) continue;
-                object result = m.Invoke(this, args);
-                if (result is IEnumerator routine) StartCoroutine(routine);
-                return true;
-            }
-            return false;
+            EngineHost.Send(this, "Awake");
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
