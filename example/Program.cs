@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -82,12 +81,12 @@ public static class Program
         float side = gm.spawnpointally.transform.position.z > 0 ? 1 : -1;
         if (guardian != null)
         {
-            Drag(guardian, guardian, 10, 60 * side);
+            Drag(guardian, 10, 60 * side);
             Console.WriteLine("  guardian dragged onto the land: " + gm.Allies.Length + " units on your side");
         }
         if (special != null)
         {
-            Drag(special, special, 0, 60 * side);
+            Drag(special, 0, 60 * side);
             Console.WriteLine("  special card dropped: " + special.spesial_skill_GO.name);
         }
         GameObject tower = gm.enemiesTower.First(t => t.GetComponent<TowerScript>().towerutama);
@@ -110,28 +109,18 @@ public static class Program
 
     static GameObject Find(string name) { return GameObject.Find(name); }
 
-    static string Text(string name)
-    {
-        GameObject go = EngineHost.SceneObjects().FirstOrDefault(o => o.name == name && o.GetComponent<Text>() != null);
-        return go == null ? "" : go.GetComponent<Text>().text;
-    }
+    static string Text(string name) { return Scenes.TextOf(name); }
 
     static void Click(string name)
     {
-        GameObject button = EngineHost.SceneObjects().LastOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<Button>() != null);
         Console.WriteLine("> " + name);
-        button.GetComponent<Button>().onClick.Invoke();
+        Scenes.Click(name);
     }
 
-    /// <summary>Drags a hand card from its slot onto the land at world x, z, and lets go.</summary>
-    static void Drag(IBeginDragHandler begin, Component card, float x, float z)
+    /// <summary>Drags a hand card from its slot onto the land at world x, z, lets go, and runs a frame.</summary>
+    static void Drag(MonoBehaviour card, float x, float z)
     {
-        var data = new PointerEventData(EventSystem.current);
-        EngineHost.Pointer(0, 0, true);
-        begin.OnBeginDrag(data);
-        EngineHost.Pointer(x, z);
-        ((IDragHandler)card).OnDrag(data);
-        ((IEndDragHandler)card).OnEndDrag(data);
+        Scenes.Drag(card, x, z);
         EngineHost.Frame();
     }
 

@@ -1,10 +1,12 @@
 using System;
+using System.Linq;
 using EasyAR;
 using GS;
 using SnazzlebotTools.ENPCHealthBars;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
@@ -491,6 +493,31 @@ public static class Scenes
         potion.prefabchar = EngineHost.Prefab("SkillArea");
         potion.prefabchar2 = EngineHost.Prefab("PoisonArea");
         return card;
+    }
+
+    /// <summary>The text of the scene's Text object of that name, shown or not.</summary>
+    public static string TextOf(string name)
+    {
+        return EngineHost.SceneObjects().First(o => o.name == name && o.GetComponent<Text>() != null).GetComponent<Text>().text;
+    }
+
+    /// <summary>Presses the shown button of that name (the last one, when panels share a name).</summary>
+    public static void Click(string name)
+    {
+        EngineHost.SceneObjects().Last(o => o.name == name && o.activeInHierarchy && o.GetComponent<Button>() != null)
+            .GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>Drags a hand card from its slot to world x, z and lets go there, over the UI or not.</summary>
+    public static void Drag(MonoBehaviour card, float x, float z, bool releaseOverUI = false)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        EngineHost.Pointer(0, 0, true);
+        ((IBeginDragHandler)card).OnBeginDrag(data);
+        EngineHost.Pointer(x, z);
+        ((IDragHandler)card).OnDrag(data);
+        EngineHost.Pointer(x, z, releaseOverUI);
+        ((IEndDragHandler)card).OnEndDrag(data);
     }
 
     // ---- building blocks ---------------------------------------------------------------------------

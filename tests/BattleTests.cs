@@ -4,42 +4,16 @@ using System.Linq;
 using EasyAR;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 8-14: the single-player battle.</summary>
 public class BattleTests : GameTest
 {
-    /// <summary>From the card scan, continues into "game", plays non-AR and runs until GM has set up.</summary>
-    static GM Play()
-    {
-        Click("Continue");
-        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "game", 5));
-        EngineHost.Frame();
-        Click("NonAR");
-        GM gm = EngineHost.SceneObjects().First(o => o.name == "GameManager").GetComponent<GM>();
-        Assert.True(EngineHost.RunUntil(() => gm.allyleader != null, 10));
-        EngineHost.Frame();
-        return gm;
-    }
-
     /// <summary>The enabled hand card of that kind: a guardian (DragHandler) or the special card (healpotion).</summary>
     static T Hand<T>() where T : MonoBehaviour
     {
         return GameObject.FindGameObjectsWithTag("cards").Select(c => c.GetComponent<T>()).First(h => h.enabled);
-    }
-
-    /// <summary>Drags a hand card from its slot to world x, z and lets go there, over the UI or not.</summary>
-    static void Drag(MonoBehaviour card, float x, float z, bool releaseOverUI = false)
-    {
-        var data = new PointerEventData(EventSystem.current);
-        EngineHost.Pointer(0, 0, true);
-        ((IBeginDragHandler)card).OnBeginDrag(data);
-        EngineHost.Pointer(x, z);
-        ((IDragHandler)card).OnDrag(data);
-        EngineHost.Pointer(x, z, releaseOverUI);
-        ((IEndDragHandler)card).OnEndDrag(data);
     }
 
     /// <summary>StartBattle and one frame more, so that the units GM spawned have started.</summary>
@@ -90,7 +64,7 @@ public class BattleTests : GameTest
     {
         ScanForSinglePlayer("9_common");
         ChangeScenes.charcommonlvl[9] = 3;
-        GM gm = Play();
+        GM gm = EnterBattle("game");
         Near(gm.spawnpoint2.transform.position, gm.allyleader, 0);
         Assert.Equal(105 + 2 * 20 * 105 / 100, gm.allyleader.GetComponent<movechar>().attacks);
         Assert.Equal("char4_common(Clone)", gm.enemyleader.name);
@@ -101,7 +75,7 @@ public class BattleTests : GameTest
 
         FBData.char1Lawan = 2; FBData.char2Lawan = 5; FBData.char3Lawan = 6;
         ScanForSinglePlayer("9_common");
-        gm = Play();
+        gm = EnterBattle("game");
         Assert.Equal("char2_common(Clone)", gm.enemyleader.name);
         Assert.Equal(new[] { gm.chars[5], gm.chars[6] }, gm.enemyleader.GetComponent<AIScript>().friends);
         Assert.Empty(Errors);
@@ -322,26 +296,26 @@ public class BattleTests : GameTest
     {
         GM gm = Battle("3_common", "1_common");
         DragHandler card = Hand<DragHandler>();
-        Drag(card, 10, -30);
+        Scenes.Drag(card, 10, -30);
         Assert.Equal(0, Count("char1_common(Clone)"));
         EngineHost.Run(10);
 
-        Drag(card, 10, -30, true);
+        Scenes.Drag(card, 10, -30, true);
         EngineHost.Frame();
         Assert.Equal(0, Count("char1_common(Clone)"));
         Assert.True(card.aktif && movechar.moving && !card.redzone.activeSelf);
 
-        Drag(card, 10, -30);
+        Scenes.Drag(card, 10, -30);
         GameObject unit = Find("char1_common(Clone)");
         Assert.Equal(new Vector3(10, -0.1f, -30), unit.transform.position);
         Assert.True(unit.tag == "ally" && unit.GetComponent<AIScript>().enabled);
         Assert.Contains(unit, gm.Allies);
         Assert.Contains(unit, gm.enemyleader.GetComponent<AIScript>().enemies);
         EngineHost.Run(9.8f);
-        Drag(card, -10, -30);
+        Scenes.Drag(card, -10, -30);
         Assert.Equal(1, Count("char1_common(Clone)"));
         EngineHost.Run(0.3f);
-        Drag(card, -10, -30);
+        Scenes.Drag(card, -10, -30);
         Assert.Equal(2, Count("char1_common(Clone)"));
         Assert.Empty(Errors);
     }
@@ -354,12 +328,12 @@ public class BattleTests : GameTest
         GM gm = Battle("3_common", "2_spesial");
         healpotion card = Hand<healpotion>();
         AIScript foe = gm.enemyleader.GetComponent<AIScript>();
-        Drag(card, foe.transform.position.x, foe.transform.position.z);
+        Scenes.Drag(card, foe.transform.position.x, foe.transform.position.z);
         Assert.Equal(0, Count("meteorraid(Clone)"));
         EngineHost.Run(10);
         foe.transform.position = new Vector3(0, 0, 20);
         float before = foe.currenthp;
-        Drag(card, 3, 20);
+        Scenes.Drag(card, 3, 20);
         EngineHost.Run(1.1f);
         Assert.Equal(before - 5 * 75, foe.currenthp);
         Assert.True(card.cooldown > 8);
@@ -370,7 +344,7 @@ public class BattleTests : GameTest
     static GM Special(string special, out AIScript foe)
     {
         ScanForSinglePlayer("6_common", special);
-        GM gm = Play();
+        GM gm = EnterBattle("game");
         foe = gm.enemyleader.GetComponent<AIScript>();
         foe.transform.position = new Vector3(0, 0, 20);
         EngineHost.Frame();
@@ -383,7 +357,7 @@ public class BattleTests : GameTest
         healpotion card = Hand<healpotion>();
         card.cooldown = 0;
         EngineHost.Frame();
-        Drag(card, unit.transform.position.x + 3, unit.transform.position.z);
+        Scenes.Drag(card, unit.transform.position.x + 3, unit.transform.position.z);
         EngineHost.Frame();
     }
 

@@ -12,7 +12,6 @@ using Xunit;
 /// </summary>
 public class FacebookTests : GameTest
 {
-    const string Url = "http://game-server.example/unity_project/proteos_kingdom/";
     static readonly FacebookAccount Raka = new FacebookAccount("1001", "Raka Putra",
         new FacebookAccount("1002", "Budi"), new FacebookAccount("1003", "Dewi"));
     static readonly string[] Ranking = { "RANK 1 Citra 80 POIN LEVEL 4", "RANK 2 Budi 50 POIN LEVEL 3", "RANK 3 Raka 0 POIN LEVEL 0" };
@@ -29,13 +28,6 @@ public class FacebookTests : GameTest
         Store("Citra", 80, 4, 7);
         string budi = Store("Budi", 50, 3, 1);
         Send("update_fb.php", "id", budi, "idFB", "1002", "pic", "");
-    }
-
-    static string Send(string php, params object[] fields)
-    {
-        var form = new WWWForm();
-        for (int i = 0; i < fields.Length; i += 2) form.AddField((string)fields[i], fields[i + 1].ToString());
-        return new WWW(Url + php, form).text;
     }
 
     static string Store(string name, int poin, int level, int char1)

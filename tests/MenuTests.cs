@@ -7,10 +7,7 @@ using Xunit;
 /// <summary>Jobs 1 to 7: login, the menu's panels, loading screens, deck, sound settings and the card scans.</summary>
 public class MenuTests : GameTest
 {
-    static string Players()
-    {
-        return new WWW("http://game-server.example/unity_project/proteos_kingdom/retrieve_global.php").text;
-    }
+    static string Players() { return Send("retrieve_global.php"); }
 
     static bool Open(string panel)
     {
@@ -224,7 +221,7 @@ public class MenuTests : GameTest
     public void ScanningCharacterCards()
     {
         StartAtMenu();
-        FBData.idUser = int.Parse(new WWW("http://game-server.example/unity_project/proteos_kingdom/insert_ID.php", Form("nama", "Sari")).text);
+        FBData.idUser = int.Parse(Send("insert_ID.php", "nama", "Sari"));
         Find("EventSystem").GetComponent<ChangeScenes>().playalone();
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
@@ -276,7 +273,7 @@ public class MenuTests : GameTest
     public void ScanningTowerCards()
     {
         StartAtMenu();
-        FBData.idUser = int.Parse(new WWW("http://game-server.example/unity_project/proteos_kingdom/insert_ID.php", Form("nama", "Sari")).text);
+        FBData.idUser = int.Parse(Send("insert_ID.php", "nama", "Sari"));
         Find("EventSystem").GetComponent<ChangeScenes>().ChangeToScanTower();
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanTower", 5));
         EngineHost.Frame();
@@ -311,12 +308,5 @@ public class MenuTests : GameTest
         Scenes.Scan("7_common");
         Assert.Equal("KARTU YANG DISCAN SALAH!\nINI ADALAH KARTU KARAKTER", TextOf("PopUpRedText"));
         Assert.Equal(3, FBData.levelTower);
-    }
-
-    static WWWForm Form(string field, string value)
-    {
-        var form = new WWWForm();
-        form.AddField(field, value);
-        return form;
     }
 }

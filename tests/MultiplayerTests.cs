@@ -89,18 +89,8 @@ public class MultiplayerTests : GameTest
         Click("PlayLAN");
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
-        foreach (string card in new[] { "2_common", "1_common", "3_common", "2_spesial" })
-        {
-            Assert.True(Scenes.Scan(card));
-            Click("OK");
-        }
-        Click("Continue");
-        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "game 1", 5));
-        EngineHost.Frame();
-        Click("NonAR");
-        Assert.True(EngineHost.RunUntil(() => GameScript.startgame, 10));
-        EngineHost.Frame();
-        return Find("GameManager").GetComponent<GM>();
+        ScanAndConfirm("2_common", "1_common", "3_common", "2_spesial");
+        return EnterBattle("game 1");
     }
 
     [Theory]

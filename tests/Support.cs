@@ -65,18 +65,17 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string name) { return GameObject.Find(name); }
 
-    /// <summary>The text of the scene's Text object of that name, shown or not.</summary>
-    protected static string TextOf(string name)
+    /// <summary>Posts the field, value pairs to the game server's endpoint; its reply.</summary>
+    protected static string Send(string php, params object[] fields)
     {
-        return EngineHost.SceneObjects().First(o => o.name == name && o.GetComponent<UnityEngine.UI.Text>() != null).GetComponent<UnityEngine.UI.Text>().text;
+        var form = new WWWForm();
+        for (int i = 0; i < fields.Length; i += 2) form.AddField((string)fields[i], fields[i + 1].ToString());
+        return new WWW("http://game-server.example/unity_project/proteos_kingdom/" + php, form).text;
     }
 
-    /// <summary>Presses the shown button of that name (the last one, when panels share a name).</summary>
-    protected static void Click(string name)
-    {
-        EngineHost.SceneObjects().Last(o => o.name == name && o.activeInHierarchy && o.GetComponent<UnityEngine.UI.Button>() != null)
-            .GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-    }
+    protected static string TextOf(string name) { return Scenes.TextOf(name); }
+
+    protected static void Click(string name) { Scenes.Click(name); }
 
     /// <summary>Starts the game at the menu, with the game server plugged in.</summary>
     protected static void StartAtMenu()
@@ -94,6 +93,12 @@ public abstract class GameTest : IDisposable
         Find("EventSystem").GetComponent<ChangeScenes>().playalone();
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
+        ScanAndConfirm(cards);
+    }
+
+    /// <summary>Each card scanned and its popup confirmed with OK.</summary>
+    protected static void ScanAndConfirm(params string[] cards)
+    {
         foreach (string card in cards)
         {
             Assert.True(Scenes.Scan(card));
@@ -105,8 +110,14 @@ public abstract class GameTest : IDisposable
     protected static GM StartBattle(params string[] cards)
     {
         ScanForSinglePlayer(cards);
+        return EnterBattle("game");
+    }
+
+    /// <summary>From the card scan, continues into the battle scene and plays non-AR through the countdown until GM has set up; returns GM.</summary>
+    protected static GM EnterBattle(string scene)
+    {
         Click("Continue");
-        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "game", 5));
+        Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == scene, 5));
         EngineHost.Frame();
         Click("NonAR");
         Assert.True(EngineHost.RunUntil(() => GameScript.startgame, 10));
