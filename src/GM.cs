@@ -365,13 +365,15 @@ public class GM : MonoBehaviour
 				tower.tag = "enemyTower";
 			}	
 		}
+		// A respawned computer leader gets the same friends (enemyspawn).
+		enemyleader.GetComponent<AIScript> ().friends.CopyTo (enemyfriend, 0);
 		// Must run after all tags are set, or units and towers miss their targets.
 		findplayers ();
 	}
 
 	/// <summary>
 	/// Picks a random friend from the team's range, 1–6 or 7–12, skipping that team's default
-	/// leader index, 4 or 11, by rerolling. enemyfriend stores the pick for respawns.
+	/// leader index, 4 or 11, by rerolling.
 	/// </summary>
 	public void getfriend(bool proteos, int index){
 		if (proteos == true) {
@@ -462,8 +464,7 @@ public class GM : MonoBehaviour
 		GameObject aura;
 		aura = Instantiate (prefabaura, leader.transform.position, leader.transform.rotation);
 		aura.transform.SetParent (leader.transform);
-		// Restores the friends from enemyfriend, which only getfriend fills, so when opponent data
-		// supplied the friends, these entries hold whatever enemyfriend already contains.
+		// Restores the friends the first leader had, kept in enemyfriend.
 		leader.GetComponent<AIScript> ().friends [0] = enemyfriend [0];
 		leader.GetComponent<AIScript> ().friends [1] = enemyfriend [1];
 

@@ -100,8 +100,9 @@ public class GameScript : MonoBehaviour {
                     counttostart.text = "" + (int)countdown;
                 }
 
-                // Example: 125.4 s gives menit 2 and detik 5.4, shown as "02:05".
-                menit = Mathf.Floor(countdown / 60);
+                // Example: 125.4 s gives menit 2 and detik 5.4, shown as "02:05". The last frame can
+                // take countdown just below 0, which shows as 0.
+                menit = Mathf.Floor(Mathf.Max(countdown, 0f) / 60);
                 detik = countdown % 60;
                 time.text = ((int)menit).ToString("D2") + ":" + ((int)detik).ToString("D2");
             }

@@ -93,6 +93,7 @@ public class Handle : MonoBehaviour
 
     void OnGUI()
     {
+        GUI.Label(new Rect(10, 10, 400, 300), scanResult);
     }
     IEnumerator StateChecker()
     {

@@ -146,7 +146,7 @@ public class ScanScript : MonoBehaviour {
 				popuptext.text = "SCAN KARTU PROTEOS";
 				popupaktif.SetActive(true);
 			}
-		}else if (counter == 1 && guardian1==0 && cardnumber==leader){
+		}else if (counter == 1 && guardian1==0 && cardnumber==leader && cardtype != "spesial"){
 			popuptext.text = "KARAKTER INI TELAH DIGUNAKAN, SCAN KARTU LAIN";
 			popupaktif.SetActive(true);
 		}
@@ -210,6 +210,7 @@ public class ScanScript : MonoBehaviour {
 		}else if (counter == 1 && cardtype == "spesial") {
 			scanSuccess.Play ();
 			spesial = cardnumber;
+			FBData.spesialAttack = cardnumber;
 			popuptext.text = " SPECIAL ATTACK TELAH AKTIF";
 			popupaktif.SetActive(true);
 			foreach(string a in ChangeScenes.cardname){
@@ -242,6 +243,7 @@ public class ScanScript : MonoBehaviour {
 		guardian1type = string.Empty;
 		guardian2 = 0;
 		guardian2type = string.Empty;
+		spesial = 0;
 		cardsot [0].GetComponent<Image> ().sprite = carddef;
 		cardsot [1].GetComponent<Image> ().sprite = carddef;
 		cardsot [2].GetComponent<Image> ().sprite = carddef;

@@ -91,11 +91,15 @@ public class VolumeSave : MonoBehaviour {
 		
 	public void LoadVolumeStart () {
 
+		// Setting a slider or toggle fires its handler, which saves the scene's values: read what
+		// was saved first and put it back at the end.
+		float music = PlayerPrefs.GetFloat ("MusicVolume", 1f), sound = PlayerPrefs.GetFloat ("SoundVolume", 1f);
+		float lastMusic = PlayerPrefs.GetFloat ("LastMusicVolume", 1f), lastSound = PlayerPrefs.GetFloat ("LastSoundVolume", 1f);
 		// Music and sound are both treated as on when no setting has been saved yet.
 		if (PlayerPrefs.GetInt ("bgmIsOn", 1) == 1) {
 
 			BGMToggle.isOn = true;
-			BGMSlider.value = PlayerPrefs.GetFloat ("MusicVolume", 1f);
+			BGMSlider.value = music;
 			PlayerPrefs.SetInt ("bgmIsOn", 1);
 
 
@@ -115,7 +119,7 @@ public class VolumeSave : MonoBehaviour {
 
 
 			buttoncancelToggle.isOn = true;
-			buttoncancelSlider.value = PlayerPrefs.GetFloat ("SoundVolume", 1f);
+			buttoncancelSlider.value = sound;
 			PlayerPrefs.SetInt ("soundIsOn", 1);
 
 
@@ -127,6 +131,10 @@ public class VolumeSave : MonoBehaviour {
 
 
 		}
+		PlayerPrefs.SetFloat ("MusicVolume", music);
+		PlayerPrefs.SetFloat ("SoundVolume", sound);
+		PlayerPrefs.SetFloat ("LastMusicVolume", lastMusic);
+		PlayerPrefs.SetFloat ("LastSoundVolume", lastSound);
 
 
 

@@ -78,6 +78,17 @@ public class BattleTests : GameTest
         gm = EnterBattle("game");
         Assert.Equal("char2_common(Clone)", gm.enemyleader.name);
         Assert.Equal(new[] { gm.chars[5], gm.chars[6] }, gm.enemyleader.GetComponent<AIScript>().friends);
+
+        // The picked opponent's leader falls and comes back with the same friends, and calls one.
+        EngineHost.Frame();
+        gm.enemyleader.GetComponent<AIScript>().hpslider(5000);
+        EngineHost.Run(11.7f);
+        AIScript back = Assert.Single(GameObject.FindGameObjectsWithTag("enemy")).GetComponent<AIScript>();
+        Assert.Equal(new[] { gm.chars[5], gm.chars[6] }, back.friends);
+        EngineHost.Frame();
+        back.hpslider((int)back.hp / 4);
+        back.hpslider(1);
+        Assert.Equal(2, GameObject.FindGameObjectsWithTag("enemy").Length);
         Assert.Empty(Errors);
     }
 
@@ -119,6 +130,7 @@ public class BattleTests : GameTest
         GameScript.countdown = 1;
         EngineHost.Run(1.1f);
         Assert.NotNull(Find("TimesUp"));
+        Assert.Equal("00:00", TextOf("Time"));
         EngineHost.Run(2);
         Assert.True(Find("ResultPanel") != null && Find("TimesUp") == null && Time.timeScale == 0);
         Click("Home");

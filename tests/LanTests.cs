@@ -83,6 +83,7 @@ public class LanTests : GameTest
         handle.Scan();
         EngineHost.Run(3.5f);
         Assert.Equal("AvailableNetworks:\nhome\nproteos_kingdom7\n", scanResult.GetValue(handle));
+        Assert.Contains(scanResult.GetValue(handle), EngineHost.Drawn);
 
         handle.TurnOnHotSpot();
         Assert.True(HotSpotSection.isApOn());

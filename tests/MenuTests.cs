@@ -215,6 +215,10 @@ public class MenuTests : GameTest
         EngineHost.Frame();
         Assert.False(Find("BGMToggle").GetComponent<Toggle>().isOn);
         Assert.Equal(0f, Find("BGMSlider").GetComponent<Slider>().value);
+        Assert.Equal(0.7f, Find("SoundSlider").GetComponent<Slider>().value, 3);
+        Assert.Equal(0.7f, PlayerPrefs.GetFloat("SoundVolume"), 3);
+        Find("BGMToggle").GetComponent<Toggle>().isOn = true;
+        Assert.Equal(0.4f, Find("BGMSlider").GetComponent<Slider>().value, 3);
     }
 
     [Fact]
@@ -255,12 +259,13 @@ public class MenuTests : GameTest
         Click("Continue");
         Assert.True(Open("Loading"));
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "game", 5));
-        Assert.Equal("1|1|2||3|1|6|0|1|Sari*", Players());
+        Assert.Equal("1|1|2||3|1|6|2|1|Sari*", Players());
 
         Restart();
-        ScanForSinglePlayer("9_common");
+        ScanForSinglePlayer("4_common", "4_spesial");
+        Assert.Equal(4, ScanScript.spesial);
         Click("Rescan");
-        Assert.Equal(0, ScanScript.leader);
+        Assert.Equal((0, 0), (ScanScript.leader, ScanScript.spesial));
         Assert.Equal("carddef", Find("CardSlot0").GetComponent<Image>().sprite.name);
         Scenes.Scan("10_common");
         Scenes.Scan("4_rare");

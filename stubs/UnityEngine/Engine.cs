@@ -45,6 +45,8 @@ namespace UnityEngine
         /// <summary>When set, Debug.Log writes nothing; errors are still written.</summary>
         public static bool Quiet;
         public static bool QuitRequested;
+        /// <summary>The texts that OnGUI drew in the last frame.</summary>
+        public static readonly List<string> Drawn = new List<string>();
         public static string CurrentScene = "";
         public static int CurrentSceneIndex;
         /// <summary>The frame step the host uses when it gives none, in seconds.</summary>
@@ -72,7 +74,7 @@ namespace UnityEngine
                 foreach (Component c in go.components) c.destroyed = true;
             }
             roots.Clear(); routines.Clear(); invocations.Clear(); destroys.Clear(); loads.Clear();
-            scenes.Clear(); resources.Clear(); Errors.Clear();
+            scenes.Clear(); resources.Clear(); Errors.Clear(); Drawn.Clear();
             levelToLoad = null; CurrentScene = ""; CurrentSceneIndex = 0;
             mouseDown = tapPending = pointerOverUI = false; mousePosition = Vector3.zero;
             QuitRequested = false;
@@ -186,6 +188,10 @@ namespace UnityEngine
 
             RunInvokes();
             RunCoroutines();
+            Drawn.Clear();
+            foreach (MonoBehaviour mb in behaviours)
+                if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy && !mb.destroyed)
+                    Send(mb, "OnGUI");
             foreach (GameObject go in SceneObjects().ToList())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components.ToList())

@@ -93,6 +93,7 @@ namespace UnityEngine
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
     }
 

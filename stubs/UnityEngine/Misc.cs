@@ -37,15 +37,17 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static Dictionary<string, JsonNode> values = new Dictionary<string, JsonNode>();
+        // Read from the file at the first call of a fresh start, as the player reads what was saved.
+        static Dictionary<string, JsonNode> loaded;
+        static Dictionary<string, JsonNode> values { get { if (loaded == null) Reload(); return loaded; } }
         static string FilePath { get { return Path.Combine(EngineHost.DataPath, "PlayerPrefs.json"); } }
 
         internal static void Reload()
         {
-            values = new Dictionary<string, JsonNode>();
+            loaded = new Dictionary<string, JsonNode>();
             if (!File.Exists(FilePath)) return;
             foreach (var pair in JsonNode.Parse(File.ReadAllText(FilePath)).AsObject())
-                values[pair.Key] = pair.Value?.DeepClone();
+                loaded[pair.Key] = pair.Value?.DeepClone();
         }
         static void Set(string key, JsonNode value)
         {
@@ -60,6 +62,12 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return values.TryGetValue(key, out var v) ? (int)v.GetValue<double>() : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out var v) ? (float)v.GetValue<double>() : defaultValue; }
+    }
+
+    /// <summary>The immediate-mode GUI: what OnGUI draws is kept for the host (EngineHost.Drawn).</summary>
+    public static class GUI
+    {
+        public static void Label(Rect position, string text) { EngineHost.Drawn.Add(text); }
     }
 
     /// <summary>JSON over public and [SerializeField] fields, as Unity's JsonUtility.</summary>
