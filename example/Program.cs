@@ -1,44 +1,48 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>
-/// The start: plays the engine's part for one single-player game, from the start panel to the
-/// result and back home, printing what the screens show at each step.
-/// Arguments: [name] [leader] [guardian 1] [guardian 2] [special], as "&lt;number&gt;_&lt;type&gt;" card names.
+/// The start: plays the engine's part for one game, from the start panel to the result and back
+/// home, printing what the screens show at each step. By default a single-player game; with
+/// "lan host" or "lan client" first, a LAN match against the other phone, which acts through the
+/// stand-ins' hooks.
+/// Arguments: [lan host|client] [name] [leader] [guardian 1] [guardian 2] [special], as "&lt;number&gt;_&lt;type&gt;" card names.
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
-        string name = args.Length > 0 ? args[0] : "Raka";
-        string[] cards = { Arg(args, 1, "3_common"), Arg(args, 2, "1_rare"), Arg(args, 3, "5_common"), Arg(args, 4, "4_spesial") };
+        bool lan = args.Length > 0 && args[0] == "lan";
+        if (lan && (args.Length < 2 || (args[1] != "host" && args[1] != "client")))
+        {
+            Console.Error.WriteLine("usage: lan host|client [name] [cards...]");
+            return 2;
+        }
+        bool host = lan && args[1] == "host";
+        int first = lan ? 2 : 0;
+        string name = Arg(args, first, "Raka");
+        string[] cards = { Arg(args, first + 1, "3_common"), Arg(args, first + 2, "1_rare"), Arg(args, first + 3, "5_common"), Arg(args, first + 4, "4_spesial") };
 
         EngineHost.Quiet = true;
         GameServer.Plug();
         Scenes.RegisterAll();
         EngineHost.LoadScene("Menu");
 
-        EngineHost.Frame();
-        Show("Start panel");
-        EngineHost.RunUntil(() => Find("StartGameButton") != null, 10);
-        Show("Loading done: " + Text("LoadingProgress1"));
-        Click("StartGameButton");
-        EngineHost.Frame();
-        Show("Start pressed");
-
-        if (Find("Username") != null)
-        {
-            Find("InputUsername").GetComponent<InputField>().text = name;
-            Click("OK");
-            EngineHost.RunUntil(() => Find("MainMenu") != null, 5);
-            Show("Logged in as " + name + " (id " + FBData.idUser + "): " + Text("UsernameNotif"));
-        }
-        else Show("Already logged in as " + FBData.username + " (data in " + Application.persistentDataPath + ")");
-
+        LogIn(name);
         Click("Play");
-        Click("PlayAlone");
+        if (lan)
+        {
+            Console.WriteLine("> LAN, then " + (host ? "StartServer; the other phone joins and says ready" : "StartClient; the other phone's hotspot is in range, and ConnectNetwork"));
+            Scenes.OpenLobby(host);
+            EngineHost.Frame();
+            Show(host ? "Hotspot " + Text("ServerName") + " raised, " + Text("Count") + " phone connected; lobby open, hosting"
+                : "Joined " + Text("Caption") + " and its match; lobby open");
+            Click("PlayLAN");
+        }
+        else Click("PlayAlone");
         EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 10);
         EngineHost.Frame();
         Show("Card scan: " + Text("TextGuide"));
@@ -55,7 +59,8 @@ public static class Program
         }
         Console.WriteLine("  leader " + ScanScript.leader + " " + ScanScript.leadertype + ", guardians " + ScanScript.guardian1 + " and " + ScanScript.guardian2 + ", special " + ScanScript.spesial);
         Click("Continue");
-        EngineHost.RunUntil(() => EngineHost.CurrentScene == "game", 10);
+        string battle = lan ? "game 1" : "game";
+        EngineHost.RunUntil(() => EngineHost.CurrentScene == battle, 10);
         EngineHost.Frame();
         Show("Battle, guide shown");
 
@@ -70,26 +75,35 @@ public static class Program
         }, 10);
         var gm = Find("GameManager").GetComponent<GM>();
         EngineHost.Frame();
-        Console.WriteLine("  your leader " + gm.allyleader.name + " at " + gm.spawnpointally.name + ", attack " + gm.allyleader.GetComponent<movechar>().attacks
-            + "; computer leader " + gm.enemyleader.name + " with " + string.Join(" and ", gm.enemyleader.GetComponent<AIScript>().friends.Select(f => f.name)));
+        Console.Write("  your leader " + gm.allyleader.name + " (" + gm.allyleader.tag + ") at " + gm.allyleader.transform.position + ", attack " + gm.allyleader.GetComponent<movechar>().attacks);
+        if (lan)
+        {
+            // The other phone's guardian comes in through its player's call, as the network delivers it.
+            var player = gm.player.GetComponent<ExamplePlayerScript>();
+            string theirs = host ? "enemy" : "ally";
+            OtherPlayer.Calls(player, host ? "CmdSpawnchar" : "RpcSpawnchar", 8, theirs);
+            Console.WriteLine("; the other phone brought in " + string.Join(", ", GameObject.FindGameObjectsWithTag(theirs).Select(u => u.name)));
+        }
+        else Console.WriteLine("; computer leader " + gm.enemyleader.name + " with " + string.Join(" and ", gm.enemyleader.GetComponent<AIScript>().friends.Select(f => f.name)));
         Show("Match started, clock " + Text("Time"));
 
         EngineHost.Run(10f);
         GameObject[] hand = GameObject.FindGameObjectsWithTag("cards");
         var guardian = hand.Select(c => c.GetComponent<DragHandler>()).FirstOrDefault(d => d.enabled);
         var special = hand.Select(c => c.GetComponent<healpotion>()).FirstOrDefault(h => h.enabled);
-        float side = gm.spawnpointally.transform.position.z > 0 ? 1 : -1;
+        string side = gm.allyleader.tag;
+        float half = gm.allyleader.transform.position.z > 0 ? 1 : -1;
         if (guardian != null)
         {
-            Drag(guardian, 10, 60 * side);
-            Console.WriteLine("  guardian dragged onto the land: " + gm.Allies.Length + " units on your side");
+            Drag(guardian, 10, 60 * half);
+            Console.WriteLine("  guardian dragged onto the land: " + GameObject.FindGameObjectsWithTag(side).Length + " units on your side");
         }
         if (special != null)
         {
-            Drag(special, 0, 60 * side);
+            Drag(special, 0, 60 * half);
             Console.WriteLine("  special card dropped: " + special.spesial_skill_GO.name);
         }
-        GameObject tower = gm.enemiesTower.First(t => t.GetComponent<TowerScript>().towerutama);
+        GameObject tower = (side == "ally" ? gm.enemiesTower : gm.AlliesTower).First(t => t.GetComponent<TowerScript>().towerutama);
         EngineHost.Tap(tower.transform.position.x, tower.transform.position.z);
         EngineHost.Frame();
         Show("Leader sent at " + tower.name + ", clock " + Text("Time"));
@@ -103,6 +117,27 @@ public static class Program
         EngineHost.Frame();
         Show("Home");
         return 0;
+    }
+
+    /// <summary>The start panel, then the login of a new player, or the menu of one already logged in.</summary>
+    static void LogIn(string name)
+    {
+        EngineHost.Frame();
+        Show("Start panel");
+        EngineHost.RunUntil(() => Find("StartGameButton") != null, 10);
+        Show("Loading done: " + Text("LoadingProgress1"));
+        Click("StartGameButton");
+        EngineHost.Frame();
+        Show("Start pressed");
+
+        if (Find("Username") != null)
+        {
+            Find("InputUsername").GetComponent<InputField>().text = name;
+            Click("OK");
+            EngineHost.RunUntil(() => Find("MainMenu") != null, 5);
+            Show("Logged in as " + name + " (id " + FBData.idUser + "): " + Text("UsernameNotif"));
+        }
+        else Show("Already logged in as " + FBData.username + " (data in " + Application.persistentDataPath + ")");
     }
 
     static string Arg(string[] args, int i, string fallback) { return args.Length > i ? args[i] : fallback; }

@@ -29,6 +29,20 @@ public static class Scenes
         EngineHost.RegisterScene("game", Game);
         EngineHost.RegisterScene("game 1", Game);
         EngineHost.RegisterScene("ScanTower", ScanTower);
+        EngineHost.RegisterScene("menu", LanMenu);
+        EngineHost.RegisterScene("handle", HandleScene);
+        EngineHost.RegisterScene("chatroom", Chatroom);
+        EngineHost.RegisterScene("netUsers", () => new GameObject("ToTheGame").AddComponent<tothegame>());
+        GameObject distributer = EngineHost.Prefab("distributer", typeof(Distributer), typeof(NetworkView));
+        distributer.tag = "Distributer";
+        EngineHost.RegisterResource("Prefabs/distributer", distributer);
+    }
+
+    /// <summary>NetworkManagerCustom's own build: its connect scene is build index 0, its room 1.</summary>
+    public static void RegisterDirect()
+    {
+        EngineHost.RegisterScene("Connect", Connect);
+        EngineHost.RegisterScene("Room", () => Panel("DisconnectButton", Panel("Canvas", null, true).transform, true).AddComponent<Button>());
     }
 
     static string[] MakeCardNames()
@@ -135,7 +149,7 @@ public static class Scenes
         cs.ChooseMode = Panel("ChooseMode", canvas, false);
         Btn("PlayAlone", cs.ChooseMode.transform, cs.playalone);
         Btn("PlayFriend", cs.ChooseMode.transform, cs.ChangeToConnectFB);
-        Btn("PlayLAN", cs.ChooseMode.transform, cs.ChangeToSearching);
+        Btn("LAN", cs.ChooseMode.transform, () => { cs.ChooseMode.SetActive(false); cs.SearchingNetwork.SetActive(true); });
         Btn("Back", cs.ChooseMode.transform, cs.BackToMainMenu);
 
         cs.ConnectFB = Panel("ConnectFB", canvas, false);
@@ -148,6 +162,7 @@ public static class Scenes
         Panel("loading", canvas, false);
 
         cs.SearchingNetwork = Panel("SearchingNetwork", canvas, false);
+        SearchingNetwork(cs);
         cs.Result = Panel("Result", canvas, false);
 
         GameObject bar = FriendBar();
@@ -184,6 +199,137 @@ public static class Scenes
         friends.friendsParent = Panel("ContentFriendsList", cs.Friends.transform, true);
         friends.friendBar = bar;
         Btn("Back", cs.Friends.transform, cs.BackToMainMenu);
+    }
+
+    /// <summary>The LAN search: NetworkManagerEL hosts or joins, then opens the lobby, whose buttons start the card scan.</summary>
+    static void SearchingNetwork(ChangeScenes cs)
+    {
+        var (lan, message, count, list, client, server, connect) = NetworkPanel<NetworkManagerEL>(cs.SearchingNetwork.transform);
+        lan.NetworkPanel_Message = message; lan.ClientCountShow = count; lan.ScanShowList = list;
+        lan.StartClientBTN = client; lan.StartServerBTN = server; lan.ConnectToNetworkBTN = connect;
+        client.onClick.AddListener(lan.StartClient); server.onClick.AddListener(lan.StartServer); connect.onClick.AddListener(lan.connect);
+        lan.dropdownGO = list.gameObject;
+        lan.dropdownGO.SetActive(false);
+        lan.createserver = Panel("CreateServer", lan.transform, false);
+        lan.namaserver = Label("ServerName", lan.createserver.transform);
+
+        // The lobby's network manager, kept across scenes, with this phone's player for the battle.
+        lan.rede = new GameObject("rede");
+        lan.rede.AddComponent<NetworkManager>().playerPrefab = PlayerPrefab();
+        lan.rede.AddComponent<CaptainsMess>();
+        lan.lobby = Panel("Lobby", cs.SearchingNetwork.transform, false);
+        Btn("PlayLAN", lan.lobby.transform, cs.ChangeToSearching);
+        var start = lan.lobby.AddComponent<startnetwork>();
+        start.eventSystem = cs.eventSystem;
+        Btn("Server", lan.lobby.transform, start.server);
+        Btn("Client", lan.lobby.transform, start.client);
+        Btn("Back", cs.SearchingNetwork.transform, cs.BackFromSearching);
+    }
+
+    /// <summary>A LAN manager's panel, tagged GameController for the Distributer: its animator, texts, the networks found and its buttons.</summary>
+    static (T, Text, Text, Dropdown, Button, Button, Button) NetworkPanel<T>(Transform parent) where T : MonoBehaviour
+    {
+        GameObject go = Panel("NetworkManager", parent, true);
+        go.tag = "GameController";
+        go.AddComponent<Animator>();
+        var list = Panel("Networks", go.transform, true).AddComponent<Dropdown>();
+        list.captionText = Label("Caption", list.transform);
+        Button connect = Panel("ConnectNetwork", go.transform, false).AddComponent<Button>();
+        return (go.AddComponent<T>(), Label("Message", go.transform), Label("Count", go.transform), list,
+            Panel("StartClient", go.transform, true).AddComponent<Button>(), Panel("StartServer", go.transform, true).AddComponent<Button>(), connect);
+    }
+
+    /// <summary>
+    /// From the mode panel, the LAN search: hosts, the other phone joining and saying ready, or joins
+    /// the other phone's hotspot and match; true when the lobby opened.
+    /// </summary>
+    public static bool OpenLobby(bool host)
+    {
+        Click("LAN");
+        EngineHost.Frame();
+        var lan = GameObject.Find("NetworkManager").GetComponent<NetworkManagerEL>();
+        if (host)
+        {
+            Click("StartServer");
+            if (!EngineHost.RunUntil(() => lan.createserver.activeSelf, 10)) return false;
+            OtherPhone.Joins();
+            EngineHost.Run(1.5f);
+            OtherPhoneSays("ready");
+        }
+        else
+        {
+            OtherPhoneHosts("proteos_kingdom42");
+            Click("StartClient");
+            if (!EngineHost.RunUntil(() => lan.ConnectToNetworkBTN.gameObject.activeSelf, 10)) return false;
+            Click("ConnectNetwork");
+        }
+        return EngineHost.RunUntil(() => lan.lobby.activeSelf, 15);
+    }
+
+    /// <summary>The other phone's hotspot comes in range, and it hosts the match behind it, with its Distributer.</summary>
+    public static void OtherPhoneHosts(string hotspot)
+    {
+        com.pgbrain.easylan.HotSpotSection.InRange(hotspot, "proteoskingdom");
+        OtherPhone.Hosts(hotspot, 25000, "Prefabs/distributer");
+    }
+
+    /// <summary>The other phone passes a message through the networked Distributer.</summary>
+    public static void OtherPhoneSays(string text)
+    {
+        OtherPhone.SendsRPC(GameObject.FindGameObjectWithTag("Distributer").GetComponent<NetworkView>().viewID, "DistributeMessage", text);
+    }
+
+    /// <summary>The player object of a network match.</summary>
+    static GameObject PlayerPrefab() { return EngineHost.Prefab("Player", typeof(ExamplePlayerScript)); }
+
+    // ---- the LAN tools' scenes -------------------------------------------------------------------
+
+    /// <summary>"menu": ui's buttons to the phone's network controls, the chat and the network users.</summary>
+    public static void LanMenu()
+    {
+        Transform canvas = Panel("Canvas", null, true).transform;
+        var screen = canvas.gameObject.AddComponent<ui>();
+        Btn("Handle", canvas, screen.LoadHandlescene);
+        Btn("Chatroom", canvas, screen.LoadChatroom);
+        Btn("NetUsers", canvas, screen.LoadSamplescene);
+        Btn("Exit", canvas, screen.exit);
+    }
+
+    public static void HandleScene()
+    {
+        Transform canvas = Panel("Canvas", null, true).transform;
+        var handle = canvas.gameObject.AddComponent<Handle>();
+        Btn("WifiOn", canvas, handle.turnWifiOn);
+        Btn("WifiOff", canvas, handle.turnWifiOff);
+        Btn("HotSpotOn", canvas, handle.TurnOnHotSpot);
+        Btn("HotSpotOff", canvas, handle.turnApOff);
+        Btn("Data", canvas, handle.ToggleData);
+        Btn("Scan", canvas, handle.Scan);
+        Btn("Back", canvas, canvas.gameObject.AddComponent<ui>().LoadMainMenue);
+    }
+
+    public static void Chatroom()
+    {
+        Transform canvas = Panel("Canvas", null, true).transform;
+        var (chat, message, count, list, client, server, connect) = NetworkPanel<NetworkManager0>(canvas);
+        chat.NetworkPanel_Message = message; chat.ClientCountShow = count; chat.ScanShowList = list;
+        chat.StartClientBTN = client; chat.StartServerBTN = server; chat.ConnectToNetworkBTN = connect;
+        client.onClick.AddListener(chat.StartClient); server.onClick.AddListener(chat.StartServer); connect.onClick.AddListener(chat.connect);
+        chat.ChatPanel = Panel("ChatPanel", canvas, false);
+        chat.ChatBox = Label("ChatBox", chat.ChatPanel.transform);
+        chat.InputBox = Panel("Input", chat.ChatPanel.transform, true).AddComponent<InputField>();
+        Btn("Send", chat.ChatPanel.transform, chat.SendMessageToDistributer);
+        Btn("Back", canvas, canvas.gameObject.AddComponent<ui>().LoadMainMenue);
+    }
+
+    /// <summary>NetworkManagerCustom's connect scene; the manager, kept across scenes, is made with the first.</summary>
+    public static void Connect()
+    {
+        if (NetworkManager.singleton == null) new GameObject("NetworkManager").AddComponent<NetworkManagerCustom>().playerPrefab = PlayerPrefab();
+        Transform canvas = Panel("Canvas", null, true).transform;
+        Panel("ButtonStartHost", canvas, true).AddComponent<Button>();
+        Panel("ButtonJoinGame", canvas, true).AddComponent<Button>();
+        Label("Text", Panel("InputFieldIPAddress", canvas, true).AddComponent<InputField>().transform);
     }
 
     /// <summary>A player's bar in the lists: PilihTeman with its texts, picture and pick toggle.</summary>

@@ -92,7 +92,8 @@ public class MenuTests : GameTest
         Assert.True(Open("GlobalAndFriend"));
         cs.BackFromEnemy();
         Assert.True(Open("ChooseMode") && !Open("GlobalAndFriend"));
-        cs.SearchingNetwork.SetActive(true);
+        Click("LAN");
+        Assert.True(Open("SearchingNetwork") && !Open("ChooseMode"));
         cs.BackFromSearching();
         Assert.True(Open("ChooseMode") && !Open("SearchingNetwork"));
         cs.DeckPopUp.SetActive(true);
@@ -108,29 +109,20 @@ public class MenuTests : GameTest
     [Fact]
     public void UiAndToTheGameLoadTheirScenes()
     {
-        foreach (string scene in new[] { "netUsers", "handle", "menu", "chatroom" })
-            EngineHost.RegisterScene(scene, () => new GameObject("in " + scene).AddComponent<ui>());
+        Scenes.RegisterAll();
         EngineHost.LoadScene("menu");
-        var screen = Find("in menu").GetComponent<ui>();
-        screen.LoadHandlescene();
-        EngineHost.Frame();
-        Assert.Equal("handle", EngineHost.CurrentScene);
-        Find("in handle").GetComponent<ui>().LoadSamplescene();
-        EngineHost.Frame();
-        Assert.Equal("netUsers", EngineHost.CurrentScene);
-        Find("in netUsers").GetComponent<ui>().LoadMainMenue();
-        EngineHost.Frame();
-        Assert.Equal("menu", EngineHost.CurrentScene);
-        Find("in menu").GetComponent<ui>().LoadChatroom();
-        EngineHost.Frame();
-        Assert.Equal("chatroom", EngineHost.CurrentScene);
-
-        EngineHost.LoadScene("menu");
-        new GameObject("Go").AddComponent<tothegame>();
+        foreach (var (button, scene) in new[] { ("Handle", "handle"), ("Back", "menu"), ("Chatroom", "chatroom"), ("Back", "menu"), ("NetUsers", "netUsers") })
+        {
+            Click(button);
+            EngineHost.Frame();
+            Assert.Equal(scene, EngineHost.CurrentScene);
+        }
         EngineHost.Run(0.5f);
-        Assert.Equal("menu", EngineHost.CurrentScene);
+        Assert.Equal("netUsers", EngineHost.CurrentScene);
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "chatroom", 1));
-        Find("in chatroom").GetComponent<ui>().exit();
+        Click("Back");
+        EngineHost.Frame();
+        Click("Exit");
         Assert.True(EngineHost.QuitRequested);
     }
 
@@ -203,14 +195,13 @@ public class MenuTests : GameTest
         menuSounds = Find("Audio").GetComponent<VolumeSave>();
         Assert.Equal(0f, menuSounds.BGM.volume);
         Assert.Equal(0.7f, menuSounds.scanFail.volume, 3);
-        var inGame = new GameObject("InGame").AddComponent<VolumeSave>();
-        inGame.BGM = inGame.gameObject.AddComponent<AudioSource>();
-        inGame.buton = inGame.gameObject.AddComponent<AudioSource>();
-        inGame.cancel = inGame.gameObject.AddComponent<AudioSource>();
-        inGame.invoked = "LoadVolumeInGame";
+        EngineHost.LoadScene("game");
         EngineHost.Run(0.1f);
+        var inGame = Find("EventSystem").GetComponent<VolumeSave>();
         Assert.Equal(0f, inGame.BGM.volume);
         Assert.Equal(0.7f, inGame.cancel.volume, 3);
+        EngineHost.LoadScene("Menu");
+        EngineHost.Frame();
         Find("EventSystem").GetComponent<ChangeScenes>().ChangeToSetting();
         EngineHost.Frame();
         Assert.False(Find("BGMToggle").GetComponent<Toggle>().isOn);

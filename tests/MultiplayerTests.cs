@@ -6,33 +6,16 @@ using Xunit;
 /// <summary>Jobs 23-25: direct host and join, the network game start, the multiplayer battle.</summary>
 public class MultiplayerTests : GameTest
 {
-    static GameObject UI(string name, Transform parent = null)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent);
-        return go;
-    }
-
-    static GameObject PlayerPrefab() { return EngineHost.Prefab("Player", typeof(ExamplePlayerScript)); }
-
     static ExamplePlayerScript LocalPlayer() { return Find("Player(Clone)").GetComponent<ExamplePlayerScript>(); }
 
     [Fact]
     public void DirectHostAndJoin()
     {
-        EngineHost.RegisterScene("Connect", () =>
-        {
-            UI("ButtonStartHost").AddComponent<Button>();
-            UI("ButtonJoinGame").AddComponent<Button>();
-            UI("Text", UI("InputFieldIPAddress").AddComponent<InputField>().transform).AddComponent<Text>();
-        });
-        EngineHost.RegisterScene("Room", () => UI("DisconnectButton").AddComponent<Button>());
-        var manager = new GameObject("NetworkManager").AddComponent<NetworkManagerCustom>();
-        manager.playerPrefab = PlayerPrefab();
-        manager.networkPort = 1;
-
+        Scenes.RegisterDirect();
         EngineHost.LoadScene("Connect");
         EngineHost.Run(0.6f);
+        NetworkManager manager = NetworkManager.singleton;
+        manager.networkPort = 1;
         Click("ButtonStartHost");
         Assert.Equal(7777, NetworkManager.singleton.networkPort);
         Assert.True(LocalPlayer().isServer && LocalPlayer().isLocalPlayer);
@@ -51,15 +34,8 @@ public class MultiplayerTests : GameTest
         Assert.Equal("10.0.0.7", NetworkManager.singleton.networkAddress);
         Assert.False(LocalPlayer().isServer);
         Assert.Same(manager, NetworkManager.singleton);
+        Assert.Single(EngineHost.SceneObjects(), o => o.GetComponent<NetworkManagerCustom>() != null);
         Assert.Empty(Errors);
-    }
-
-    /// <summary>At the menu of a player already logged in, with the mode panel open.</summary>
-    static void AtChooseMode()
-    {
-        ChangeScenes.isPlaying = true;
-        StartAtMenu();
-        Click("Play");
     }
 
     [Theory]
@@ -67,10 +43,7 @@ public class MultiplayerTests : GameTest
     public void NetworkGameStart(string button)
     {
         AtChooseMode();
-        var start = new GameObject("StartNetwork").AddComponent<startnetwork>();
-        start.eventSystem = Find("EventSystem");
-        UI("Server", Find("ChooseMode").transform).AddComponent<Button>().onClick.AddListener(start.server);
-        UI("Client", Find("ChooseMode").transform).AddComponent<Button>().onClick.AddListener(start.client);
+        Assert.True(Scenes.OpenLobby(true));
         Click(button);
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         Assert.True(ChangeScenes.multiplayer);
@@ -82,10 +55,7 @@ public class MultiplayerTests : GameTest
     static GM StartMultiplayerBattle(bool host)
     {
         AtChooseMode();
-        var lobby = new GameObject("rede");
-        lobby.AddComponent<NetworkManager>().playerPrefab = PlayerPrefab();
-        if (host) lobby.AddComponent<CaptainsMess>().StartHosting();
-        else lobby.AddComponent<CaptainsMess>().AutoConnect();
+        Assert.True(Scenes.OpenLobby(host));
         Click("PlayLAN");
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
@@ -109,14 +79,13 @@ public class MultiplayerTests : GameTest
         Assert.Same(player.gameObject, leader.GetComponent<movechar>().player);
         Assert.Contains(leader, host ? gm.Allies : gm.Enemies);
 
-        // The other phone's guardian, as it shows here, next to this phone's leader.
-        GameObject other = Object.Instantiate(gm.chars[5], leader.transform.position + new Vector3(0, 0, host ? 4 : -4), Quaternion.identity);
-        other.tag = foe;
-        other.transform.SetParent(gm.transform);
-        other.GetComponent<AIScript>().enabled = true;
-        other.GetComponent<AIScript>().player = other.GetComponent<movechar>().player = gm.player;
-        gm.findplayers();
+        // The other phone brings its guardian in; it comes next to this phone's leader.
+        OtherPlayer.Calls(player, host ? "CmdSpawnchar" : "RpcSpawnchar", 5, foe);
+        GameObject other = Assert.Single(GameObject.FindGameObjectsWithTag(foe));
+        Assert.Equal("char5_common(Clone)", other.name);
+        Assert.True(other.GetComponent<AIScript>().enabled);
         EngineHost.Frame();
+        other.transform.position = leader.transform.position + new Vector3(0, 0, host ? 4 : -4);
         AIScript hit = other.GetComponent<AIScript>();
         Assert.True(EngineHost.RunUntil(() => hit.currenthp < hit.hp, 3));
         Assert.Equal(hit.hp - leader.GetComponent<movechar>().attacks, hit.currenthp); // once, on the server's side

@@ -86,6 +86,14 @@ public abstract class GameTest : IDisposable
         EngineHost.Frame();
     }
 
+    /// <summary>At the menu of a player already logged in, with the mode panel open.</summary>
+    protected static void AtChooseMode()
+    {
+        ChangeScenes.isPlaying = true;
+        StartAtMenu();
+        Click("Play");
+    }
+
     /// <summary>From the menu, the card scan of a single-player game, each card scanned and confirmed with OK.</summary>
     protected static void ScanForSinglePlayer(params string[] cards)
     {

@@ -22,15 +22,17 @@ namespace UnityEngine
     public static class OtherPhone
     {
         internal static int hostingPort = -1;
+        internal static string network;
         internal static string[] hostedObjects = new string[0];
         internal static bool joined;
 
         /// <summary>What this phone sent to the other phone: "method(arg, ...)".</summary>
         public static readonly List<string> Received = new List<string>();
 
-        /// <summary>The other phone runs a server on the port, having instantiated these Resources over the network.</summary>
-        public static void Hosts(int port, params string[] networkInstantiated)
+        /// <summary>The other phone, on its Wi-Fi network, runs a server on the port, having instantiated these Resources over the network.</summary>
+        public static void Hosts(string wifiNetwork, int port, params string[] networkInstantiated)
         {
+            network = wifiNetwork;
             hostingPort = port;
             hostedObjects = networkInstantiated;
         }
@@ -47,7 +49,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            hostingPort = -1; hostedObjects = new string[0]; joined = false; Received.Clear();
+            hostingPort = -1; network = null; hostedObjects = new string[0]; joined = false; Received.Clear();
             Network.peerTypeField = NetworkPeerType.Disconnected;
             Network.nextViewID = 1;
         }
@@ -77,11 +79,11 @@ namespace UnityEngine
             return NetworkConnectionError.NoError;
         }
 
-        /// <summary>Joins the other phone's server when it serves that port; its networked objects then arrive here.</summary>
+        /// <summary>Joins the other phone's server when this phone has joined its network and it serves that port; its networked objects then arrive here.</summary>
         public static NetworkConnectionError Connect(string[] IPs, int remotePort)
         {
             if (peerTypeField != NetworkPeerType.Disconnected) return NetworkConnectionError.NoError;
-            if (OtherPhone.hostingPort != remotePort) return NetworkConnectionError.ConnectionFailed;
+            if (OtherPhone.hostingPort != remotePort || com.pgbrain.easylan.HotSpotSection.Joined != OtherPhone.network) return NetworkConnectionError.ConnectionFailed;
             peerTypeField = NetworkPeerType.Client;
             foreach (string path in OtherPhone.hostedObjects)
             {

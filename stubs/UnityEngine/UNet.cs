@@ -1,7 +1,7 @@
 // Stand-in for UNET (UnityEngine.Networking): one process is one phone. StartHost makes it the
 // server, StartClient a client; either clones playerPrefab as this phone's local player.
 // [Command] and [ClientRpc] methods run as plain calls on this phone; OtherPlayer hands in the
-// host's ClientRpc calls.
+// other phone's Command calls on the host and the host's ClientRpc calls on a client.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -34,13 +34,14 @@ namespace UnityEngine.Networking
         public virtual void OnStartLocalPlayer() { }
     }
 
-    /// <summary>Hook: the host's [ClientRpc] call reaches this phone, a client.</summary>
+    /// <summary>Hook: the other phone's call reaches this phone: its [Command] on the host, the host's [ClientRpc] on a client.</summary>
     public static class OtherPlayer
     {
         public static void Calls(NetworkBehaviour target, string method, params object[] args)
         {
             MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (NetworkManager.hosting || m.GetCustomAttribute<ClientRpcAttribute>() == null) throw new InvalidOperationException(method + " is no ClientRpc to this client");
+            Type call = NetworkManager.hosting ? typeof(CommandAttribute) : typeof(ClientRpcAttribute);
+            if (m.GetCustomAttribute(call) == null) throw new InvalidOperationException(method + " is no " + call.Name.Replace("Attribute", "") + " to this phone");
             EngineHost.Guard(target, method, () => m.Invoke(target, args));
         }
     }
