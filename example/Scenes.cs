@@ -258,19 +258,14 @@ public static class Scenes
         }
         else
         {
-            OtherPhoneHosts("proteos_kingdom42");
+            // The other phone's hotspot comes in range, and it hosts the match behind it, with its Distributer.
+            com.pgbrain.easylan.HotSpotSection.InRange("proteos_kingdom42", "proteoskingdom");
+            OtherPhone.Hosts("proteos_kingdom42", 25000, "Prefabs/distributer");
             Click("StartClient");
             if (!EngineHost.RunUntil(() => lan.ConnectToNetworkBTN.gameObject.activeSelf, 10)) return false;
             Click("ConnectNetwork");
         }
         return EngineHost.RunUntil(() => lan.lobby.activeSelf, 15);
-    }
-
-    /// <summary>The other phone's hotspot comes in range, and it hosts the match behind it, with its Distributer.</summary>
-    public static void OtherPhoneHosts(string hotspot)
-    {
-        com.pgbrain.easylan.HotSpotSection.InRange(hotspot, "proteoskingdom");
-        OtherPhone.Hosts(hotspot, 25000, "Prefabs/distributer");
     }
 
     /// <summary>The other phone passes a message through the networked Distributer.</summary>
