@@ -153,8 +153,8 @@ public static class Scenes
         Btn("Back", cs.ChooseMode.transform, cs.BackToMainMenu);
 
         cs.ConnectFB = Panel("ConnectFB", canvas, false);
-        Button connect = Btn("Connect", cs.ConnectFB.transform, initFB.changeAndInitFB);
-        connect.onClick.AddListener(initFB.FindGameObjects);
+        Button connect = Btn("Connect", cs.ConnectFB.transform, initFB.FindGameObjects);
+        connect.onClick.AddListener(initFB.changeAndInitFB);
         Btn("Back", cs.ConnectFB.transform, cs.BackToMainMenu);
         cs.connectFBfriendList = Panel("connectFBfriendList", canvas, false);
         Btn("Connect", cs.connectFBfriendList.transform, initFB.changeAndInitFBFriendsList);

@@ -63,6 +63,7 @@ public class FacebookTests : GameTest
     {
         ConnectFromOpponentList();
         Assert.Null(Find("ConnectFB"));
+        Assert.Null(Find("loading"));
         Assert.Equal(new[] { "1001", "Raka Putra" }, new[] { FBData.idFB, FBData.nama });
         Assert.Contains("1001", FBData.pic);
         Assert.True(FBData.isConnect);
@@ -89,6 +90,7 @@ public class FacebookTests : GameTest
         Assert.Equal(saved, Saved());
         Assert.NotNull(Find("ConnectFB"));
         Assert.Null(Find("GlobalAndFriend"));
+        Assert.Null(Find("loading"));
         Assert.Empty(Errors);
     }
 

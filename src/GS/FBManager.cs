@@ -36,11 +36,15 @@ namespace GS
             }
             else
             {
-                // A cancelled or failed sign-in leaves FBData and the panels as they are.
+                // A cancelled or failed sign-in leaves FBData and the screens as they are, and ends the wait.
                 FB.LogInWithReadPermissions(new List<string>() { "public_profile", "user_friends" }, result => {
                     if (!result.Cancelled && string.IsNullOrEmpty(result.Error))
                     {
                         Connect(friendsList);
+                    }
+                    else
+                    {
+                        HideLoading();
                     }
                 });
             }
@@ -72,6 +76,19 @@ namespace GS
                 scenes.MainMenu.SetActive(false);
                 scenes.connectFBfriendList.SetActive(false);
                 scenes.Friends.SetActive(true);
+            }
+            HideLoading();
+        }
+
+        // Hides InitFB's "loading" panel, which waits for the sign-in.
+        void HideLoading()
+        {
+            foreach (RectTransform r in GameObject.Find("Canvas").GetComponentsInChildren<RectTransform>(true))
+            {
+                if (r.name == "loading")
+                {
+                    r.gameObject.SetActive(false);
+                }
             }
         }
 
