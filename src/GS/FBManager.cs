@@ -44,7 +44,7 @@ namespace GS
                     }
                     else
                     {
-                        HideLoading();
+                        CanvasChild("loading").gameObject.SetActive(false);
                     }
                 });
             }
@@ -77,19 +77,21 @@ namespace GS
                 scenes.connectFBfriendList.SetActive(false);
                 scenes.Friends.SetActive(true);
             }
-            HideLoading();
+            // The sign-in has ended: InitFB's "loading" panel stops waiting.
+            CanvasChild("loading").gameObject.SetActive(false);
         }
 
-        // Hides InitFB's "loading" panel, which waits for the sign-in.
-        void HideLoading()
+        // A panel of the Canvas by name, looked up inactive too, since it may be hidden.
+        RectTransform CanvasChild(string name)
         {
             foreach (RectTransform r in GameObject.Find("Canvas").GetComponentsInChildren<RectTransform>(true))
             {
-                if (r.name == "loading")
+                if (r.name == name)
                 {
-                    r.gameObject.SetActive(false);
+                    return r;
                 }
             }
+            return null;
         }
 
         ChangeScenes Scenes()
@@ -138,14 +140,7 @@ namespace GS
             string[] cells = download.text.Split('*')[0].Split('|');
 
             GameObject tempFriendBar = Instantiate(friendBar, friendBar.transform.position, friendBar.transform.rotation) as GameObject;
-            // The friends' content is looked up by name, inactive too, since its tab may be hidden.
-            foreach (RectTransform r in GameObject.Find("Canvas").GetComponentsInChildren<RectTransform>(true))
-            {
-                if (r.name == content)
-                {
-                    tempFriendBar.transform.SetParent(r, false);
-                }
-            }
+            tempFriendBar.transform.SetParent(CanvasChild(content), false);
             PilihTeman bar = tempFriendBar.GetComponent<PilihTeman>();
             if (selectable)
             {
