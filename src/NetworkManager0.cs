@@ -116,12 +116,14 @@ public class NetworkManager0 : MonoBehaviour {
        {
             if (scanResult[i]!=null)
             {
-                // tempcount counts every non-null result. Only entries with the fixed game network
-                // name are added to the dropdown.
-                tempcount++;
+                // tempcount counts only the entries with the fixed game network name, the ones
+                // added to the dropdown.
                 resultString=scanResult[i].ToString();
                 if (resultString == "proteos_kingdom")
-                ScanShowList.options.Add(new Dropdown.OptionData(resultString));
+                {
+                    tempcount++;
+                    ScanShowList.options.Add(new Dropdown.OptionData(resultString));
+                }
             }
         }
         if (tempcount > 0)
@@ -159,7 +161,8 @@ public class NetworkManager0 : MonoBehaviour {
     {
         // Makes up to 10 tries, 1 s apart. Each try that does not find a client connection issues
         // Network.Connect again over all candidate addresses.
-        for (int i = 0; i < 10; i++)
+        int i = 0;
+        for (; i < 10; i++)
         {
             // Compares the enum names as strings, which gives the same result as comparing the
             // values.
@@ -184,9 +187,11 @@ public class NetworkManager0 : MonoBehaviour {
 
             
         }
-        // Only Disconnected is treated as failure here. Any other non-client state after 10 tries
-        // shows no message.
-        if (Network.peerType == NetworkPeerType.Disconnected)
+        // A connection made during the last wait is taken up here; any other state after 10 tries
+        // is a failure.
+        if (i == 10 && Network.peerType == NetworkPeerType.Client)
+            tothegame();
+        else if (Network.peerType != NetworkPeerType.Client)
         {
             NetworkPanel_Message.text = "failed to connect, please try again";
             ConnectToNetworkBTN.gameObject.SetActive(true);

@@ -160,7 +160,8 @@ public class NetworkManagerEL: MonoBehaviour{
 	private IEnumerator ConnectToRoom(){
 		// Up to ten attempts one second apart. The peer type is checked before each new Connect,
 		// so success found on the next pass stops the loop.
-		for (int i=0;i<10;i++)
+		int i=0;
+		for (;i<10;i++)
 		{
 			if(Network.peerType.ToString()==NetworkPeerType.Client.ToString())
 			{
@@ -176,9 +177,12 @@ public class NetworkManagerEL: MonoBehaviour{
 				yield return new WaitForSeconds(1);
 			}
 		}
-		// Only reports failure while still Disconnected. A connection still in progress after ten
-		// tries shows nothing and leaves the connect button hidden.
-		if (Network.peerType == NetworkPeerType.Disconnected) {
+		// A connection made during the last wait is taken up here; any other state after ten
+		// tries is a failure.
+		if (i == 10 && Network.peerType == NetworkPeerType.Client) {
+			tothegame();
+		}
+		else if (Network.peerType != NetworkPeerType.Client) {
 			NetworkPanel_Message.text = "failed to connect, please try again";
 			ConnectToNetworkBTN.gameObject.SetActive(true);
 		}

@@ -133,4 +133,18 @@ public class LanTests : GameTest
         Assert.Equal(new[] { "Instantiate(distributer)", "DistributeMessage(hello)" }, OtherPhone.Received);
         Assert.Empty(Errors);
     }
+
+    [Fact]
+    public void ChatClientListsOnlyTheGameNetwork()
+    {
+        Scenes.RegisterAll();
+        EngineHost.LoadScene("chatroom");
+        EngineHost.Frame();
+        HotSpotSection.InRange("home", "k1");
+        Click("StartClient");
+        Assert.True(EngineHost.RunUntil(() => Shown("StartClient"), 6));
+        Assert.Equal("nothing has found, please scan again", TextOf("Message"));
+        Assert.True(Shown("StartServer"));
+        Assert.False(Shown("ConnectNetwork"));
+    }
 }
