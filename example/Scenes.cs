@@ -36,6 +36,7 @@ public static class Scenes
         GameObject distributer = EngineHost.Prefab("distributer", typeof(Distributer), typeof(NetworkView));
         distributer.tag = "Distributer";
         EngineHost.RegisterResource("Prefabs/distributer", distributer);
+        EngineHost.RegisterResource("Imageplaceholder", Art("Imageplaceholder"));
     }
 
     /// <summary>NetworkManagerCustom's own build: its connect scene is build index 0, its room 1.</summary>

@@ -161,14 +161,15 @@ public class ChangeScenes : MonoBehaviour
             WWW download = new WWW("http://game-server.example/unity_project/proteos_kingdom/insert_ID.php", form);
             yield return download;
             string data = download.text;
-            // A non-empty reply is taken to be the numeric user id; int.Parse throws on any other
-            // text. An empty reply still logs the player in locally, with no id.
-            if (data != string.Empty)
+            // A numeric reply is the user id. Any other reply, empty or an error text, still logs
+            // the player in locally, with no id.
+            int id;
+            if (int.TryParse(data, out id))
             {
                 username = inputusername.text;
                 FBData.username = inputusername.text;
                 print(data);
-                FBData.idUser = int.Parse(data);
+                FBData.idUser = id;
                 FBData.isLoggedIn = true;
                 // Short waits before saving and switching panels let the status text show.
                 yield return new WaitForSeconds(1);
@@ -208,11 +209,12 @@ public class ChangeScenes : MonoBehaviour
         WWW download = new WWW("http://game-server.example/unity_project/proteos_kingdom/insert_ID.php", form);
         yield return download;
         string data = download.text;
-        // An empty reply leaves idUser at 0, so the next ChangeToUsername asks again.
-        if (data != string.Empty)
+        // A reply that is no number leaves idUser at 0, so the next ChangeToUsername asks again.
+        int id;
+        if (int.TryParse(data, out id))
         {
             print(data);
-            FBData.idUser = int.Parse(data);
+            FBData.idUser = id;
             FBData.isLoggedIn = true;
             yield return new WaitForSeconds(1);
             save();

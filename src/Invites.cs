@@ -71,7 +71,8 @@ public class Invites : MonoBehaviour {
 				WWW pic = new WWW(cells[3]);
 				yield return pic;
 
-				Sprite temp =Sprite.Create(pic.texture, new Rect(0,0, pic.texture.width, pic.texture.height), new Vector2(0,0));
+				Texture2D picTexture = pic.texture;
+				Sprite temp =Sprite.Create(picTexture, new Rect(0,0, picTexture.width, picTexture.height), new Vector2(0,0));
 				child.gameObject.GetComponent<Image>().sprite = temp;
 			}
 		}

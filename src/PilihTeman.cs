@@ -95,12 +95,13 @@ public class PilihTeman : MonoBehaviour {
 
 	IEnumerator getPic1() {
 		if (picteman == string.Empty) {
-			teman1.GetComponent<Image> ().sprite = Resources.Load ("/Imageplaceholder.png") as Sprite;
+			teman1.GetComponent<Image> ().sprite = Resources.Load ("Imageplaceholder") as Sprite;
 		} else {	
 			WWW pic = new WWW(picteman);
 			yield return pic;
 
-			Sprite temp =Sprite.Create(pic.texture, new Rect(0,0, pic.texture.width, pic.texture.height), new Vector2(0,0));
+			Texture2D picTexture = pic.texture;
+			Sprite temp =Sprite.Create(picTexture, new Rect(0,0, picTexture.width, picTexture.height), new Vector2(0,0));
 			teman1.GetComponent<Image>().sprite = temp;
 		}
 	}

@@ -81,7 +81,9 @@ public class leaderboard : MonoBehaviour {
                     // Waits for each picture to download, so bars with an empty URL keep their
                     // default icon.
                     yield return ppWWW;
-                    Sprite pp0 = Sprite.Create(ppWWW.texture, new Rect(0, 0, ppWWW.texture.width, ppWWW.texture.height), new Vector2(0, 0));
+                    // Each read of texture makes a new one, so it is read once.
+                    Texture2D ppTexture = ppWWW.texture;
+                    Sprite pp0 = Sprite.Create(ppTexture, new Rect(0, 0, ppTexture.width, ppTexture.height), new Vector2(0, 0));
                     pp.gameObject.GetComponent<Image>().sprite = pp0;
                 }
         }

@@ -58,6 +58,28 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void LoginWhileTheServerAnswersAnError()
+    {
+        for (int start = 0; start < 2; start++)
+        {
+            if (start == 1) Restart();
+            StartAtMenu();
+            EngineHost.Serve("game-server.example", (path, fields) => "Connection failed");
+            Assert.True(EngineHost.RunUntil(() => Find("StartGameButton") != null, 5));
+            Click("StartGameButton");
+            if (start == 0)
+            {
+                Find("InputUsername").GetComponent<InputField>().text = "Sari";
+                Click("OK");
+            }
+            Assert.True(EngineHost.RunUntil(() => Open("MainMenu"), 5));
+            EngineHost.Run(2);
+            Assert.True(FBData.isLoggedIn && FBData.idUser == 0); // the id is asked for again at the next start
+            Assert.Empty(Errors);
+        }
+    }
+
+    [Fact]
     public void MenuPanels()
     {
         StartAtMenu();

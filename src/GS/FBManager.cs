@@ -157,7 +157,8 @@ namespace GS
                 {
                     WWW pic = new WWW(cells[3]);
                     yield return pic;
-                    child.gameObject.GetComponent<Image>().sprite = Sprite.Create(pic.texture, new Rect(0, 0, pic.texture.width, pic.texture.height), new Vector2(0, 0));
+                    Texture2D picTexture = pic.texture;
+                    child.gameObject.GetComponent<Image>().sprite = Sprite.Create(picTexture, new Rect(0, 0, picTexture.width, picTexture.height), new Vector2(0, 0));
                 }
             }
         }
