@@ -135,8 +135,9 @@ public class DragHandler : NetworkBehaviour, IBeginDragHandler, IDragHandler, IE
             return;
         }
         movechar.moving = true;
-        // Releasing over UI cancels: the preview is destroyed and no cooldown starts.
-        if (EventSystem.current.IsPointerOverGameObject())
+        // Offline, releasing over UI cancels: the preview is destroyed and no cooldown starts. In
+        // multiplayer the unit was spawned at drag start, so the cooldown starts all the same.
+        if (EventSystem.current.IsPointerOverGameObject() && ChangeScenes.multiplayer == false)
         {
             Destroy(ally);
             redzone.SetActive(false);

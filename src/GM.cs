@@ -294,6 +294,7 @@ public class GM : MonoBehaviour
 			if (ScanScript.guardian1 > 0) {
 				GameObject card1 = Instantiate (card, cardspots [0].transform.position, card.transform.rotation);
 				card1.transform.SetParent (cardspots [0].transform);
+				card1.transform.localScale = cardspots [0].transform.localScale;
 				card1.tag = "cards";
 				if (ScanScript.guardian1type == "common") {
 					card1.GetComponent<DragHandler> ().prefabchar = chars [ScanScript.guardian1];
@@ -311,6 +312,7 @@ public class GM : MonoBehaviour
 			if (ScanScript.guardian2 > 0) {
 				GameObject card2 = Instantiate (card, cardspots [1].transform.position, card.transform.rotation);
 				card2.transform.SetParent (cardspots [1].transform);
+				card2.transform.localScale = cardspots [1].transform.localScale;
 				card2.tag = "cards";
 				card2.GetComponent<Image> ().sprite = cardsprite [ScanScript.guardian2];
 				if (ScanScript.guardian2type == "common") {

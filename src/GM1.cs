@@ -142,10 +142,12 @@ public class GM1 : MonoBehaviour {
                 }
                 else if (ScanScript.guardian1type == "rare")
                 {
+                    kartu1.GetComponent<Image>().sprite = cardraresprite[ScanScript.guardian1];
                     kartu1.GetComponent<DragHandler>().prefabchar = chars[ScanScript.guardian1];
                 }
                 else if (ScanScript.guardian1type == "unique")
                 {
+                    kartu1.GetComponent<Image>().sprite = cardsuniqueprite[ScanScript.guardian1];
                     kartu1.GetComponent<DragHandler>().prefabchar = chars[ScanScript.guardian1];
                 }
                 
@@ -278,6 +280,7 @@ public class GM1 : MonoBehaviour {
             {
                 GameObject kartu1 = Instantiate(card, cardspots[0].transform.position, card.transform.rotation);
                 kartu1.transform.SetParent(cardspots[0].transform);
+                kartu1.transform.localScale = cardspots[0].transform.localScale;
                 kartu1.tag = "cards";
                 if (ScanScript.guardian1type == "common")
                 {
@@ -303,6 +306,7 @@ public class GM1 : MonoBehaviour {
             {
                 GameObject kartu2 = Instantiate(card, cardspots[1].transform.position, card.transform.rotation);
                 kartu2.transform.SetParent(cardspots[1].transform);
+                kartu2.transform.localScale = cardspots[1].transform.localScale;
                 kartu2.tag = "cards";
                 kartu2.GetComponent<Image>().sprite = cardsprite[ScanScript.guardian2];
                 if (ScanScript.guardian2type == "common")
@@ -376,6 +380,8 @@ public class GM1 : MonoBehaviour {
             }
         }
 
+        // A respawned computer leader gets the same friends (enemyspawn).
+        enemyleader.GetComponent<AIScript>().friends.CopyTo(enemyfriend, 0);
         // Must run after all spawning and tagging so every unit and tower gets current target
         // lists.
         findplayers();
@@ -386,8 +392,7 @@ public class GM1 : MonoBehaviour {
     /// <summary>
     /// Picks a random friend for the AI leader. Proteos draws 1..6 and skips 4; the other side
     /// draws 7..12 and skips 11. Those skipped values are the default enemy leaders. A skipped draw
-    /// retries by recursion. The pick is also stored in enemyfriend for respawns, but each side
-    /// writes one fixed slot, so both friends share it and the last pick wins.
+    /// retries by recursion. The pick is also stored in enemyfriend, in its own slot, for respawns.
     /// </summary>
     public void getfriend(bool proteos,int index)
     {
@@ -404,7 +409,7 @@ public class GM1 : MonoBehaviour {
             {
                 print(index);
                 enemyleader.GetComponent<AIScript>().friends[index] = chars[randomfriend];
-                enemyfriend[0] = chars[randomfriend];
+                enemyfriend[index] = chars[randomfriend];
 
             }
         }
@@ -418,7 +423,7 @@ public class GM1 : MonoBehaviour {
             else
             {
                 enemyleader.GetComponent<AIScript>().friends[index] = chars[randomfriend];
-                enemyfriend[1] = chars[randomfriend];
+                enemyfriend[index] = chars[randomfriend];
 
             }
         }

@@ -343,8 +343,9 @@ public class movechar : NetworkBehaviour {
                         attackenemy = false;
                     }
                 }
-                // At 0.8 the swing ends: effects go off and the combo steps 1→2→3→4→1.
-                if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 >= 0.8f) {
+                // At 0.8, once a hit landed this loop, the swing ends: effects go off and the combo
+                // steps 1→2→3→4→1.
+                if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 >= 0.8f && attackenemy == false) {
                     effect[0].SetActive(false);
                     effect[1].SetActive(false);
                     // Re-arms only for targets with movechar or TowerScript. Otherwise attackenemy

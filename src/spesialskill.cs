@@ -113,7 +113,7 @@ public class spesialskill : MonoBehaviour {
         foreach (GameObject enemy in enemies)
         {
             
-            if (Vector3.Distance(transform.position, enemy.transform.position) < distance && enemy != null)
+            if (enemy != null && Vector3.Distance(transform.position, enemy.transform.position) < distance)
             {
                 enemy.GetComponent<AIScript>().hpslider(GameManager.GetComponent<GM>().allyleader.GetComponent<movechar>().attacks * 5);
             }
@@ -166,8 +166,9 @@ public class spesialskill : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Converts a foe within 10 units, not distance, to tag "ally" for 8 s. The object follows it.
-    /// GM lists are rebuilt after each tag change.
+    /// Converts the first foe within 10 units, not distance, to the caster's side for 8 s. The
+    /// object follows it. GM lists are rebuilt after each tag change. With no foe in range the
+    /// object goes after 2 s.
     /// </summary>
     IEnumerator darkpoison()
     {
@@ -183,7 +184,7 @@ public class spesialskill : MonoBehaviour {
             foreach (GameObject enemy  in enemies)
             {
             print(enemy);
-                if (Vector3.Distance(transform.position, enemy.transform.position) < 10)
+                if (enemy != null && Vector3.Distance(transform.position, enemy.transform.position) < 10)
                 {
                 if (enemy != null)
                  {
@@ -191,20 +192,19 @@ public class spesialskill : MonoBehaviour {
                     gameObject.transform.SetParent(enemy.transform);
                     gameObject.transform.position = enemy.transform.position;
                     // Setting tag on a component sets its GameObject's tag.
-                    enemy.GetComponent<AIScript>().tag = "ally";
+                    string side = enemy.tag;
+                    enemy.GetComponent<AIScript>().tag = side == "enemy" ? "ally" : "enemy";
                     GameManager.GetComponent<GM>().findplayers();
                     yield return new WaitForSeconds(8f);
-                    enemy.GetComponent<AIScript>().tag = "enemy";
+                    enemy.GetComponent<AIScript>().tag = side;
                     GameManager.GetComponent<GM>().findplayers();
                     Destroy(this.gameObject);
+                    yield break;
                 }
 
             }
-                else
-                {
-                Destroy(this.gameObject,2f);
-                }
         }
+        Destroy(this.gameObject,2f);
 
     }
     /// <summary>
@@ -223,7 +223,7 @@ public class spesialskill : MonoBehaviour {
         }
         foreach (GameObject enemy in enemies)
         {
-            if (Vector3.Distance(transform.position, enemy.transform.position) <= distance)
+            if (enemy != null && Vector3.Distance(transform.position, enemy.transform.position) <= distance)
             {
                 print(enemy);
                 enemy.GetComponent<NavMeshAgent>().speed /= 2;

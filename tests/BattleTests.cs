@@ -195,8 +195,10 @@ public class BattleTests : GameTest
 
         AIScript foe = gm.enemyleader.GetComponent<AIScript>();
         gm.enemyleader.transform.position = leader.transform.position + new Vector3(0, 0, 4);
-        EngineHost.Run(2);
-        Assert.True(foe.currenthp <= foe.hp - 75);
+        Animator swing = leader.GetComponent<Animator>();
+        Assert.True(EngineHost.RunUntil(() => foe.currenthp == foe.hp - 75, 2));
+        Assert.True(EngineHost.RunUntil(() => swing.GetCurrentAnimatorStateInfo(0).normalizedTime % 1 < 0.4f, 1));
+        Assert.Equal(2, leader.GetComponent<movechar>().attackcount); // one step a swing
 
         TowerScript tower = gm.viruzontower[0].GetComponent<TowerScript>();
         leader.transform.position = new Vector3(-25, 0, 35);
@@ -408,6 +410,40 @@ public class BattleTests : GameTest
         Assert.True(foe.frozen);
         Assert.Equal(at, foe.transform.position);
         Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void SpecialsReachAFoeBehindAFallenOne()
+    {
+        foreach (string special in new[] { "2_spesial", "3_spesial", "4_spesial" })
+        {
+            AIScript leader;
+            GM gm = Special(special, out leader);
+            leader.hpslider(200); // below 80%: it calls a friend
+            AIScript friend = GameObject.FindGameObjectsWithTag("enemy")[1].GetComponent<AIScript>();
+            friend.transform.position = new Vector3(0, 0, 20);
+            leader.hpslider(5000);
+            EngineHost.Run(1.6f); // the leader is gone, but still first in the foes' list
+            Cast(friend);
+            if (special == "2_spesial")
+            {
+                EngineHost.Run(1.1f);
+                Assert.True(friend.currenthp < friend.hp);
+            }
+            else if (special == "3_spesial")
+            {
+                Assert.Equal("ally", friend.tag);
+                EngineHost.Run(8.1f);
+                Assert.Equal("enemy", friend.tag);
+            }
+            else
+            {
+                Assert.Equal(5f, friend.GetComponent<NavMeshAgent>().speed);
+                EngineHost.Run(8.1f);
+                Assert.Equal(10f, friend.GetComponent<NavMeshAgent>().speed);
+            }
+            Assert.Empty(Errors);
+        }
     }
 
     [Fact]

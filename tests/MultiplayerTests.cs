@@ -52,14 +52,14 @@ public class MultiplayerTests : GameTest
     }
 
     /// <summary>The lobby hosts or joins, the LAN button opens the scan, the cards are scanned, "game 1" starts non-AR.</summary>
-    static GM StartMultiplayerBattle(bool host)
+    static GM StartMultiplayerBattle(bool host, string special = "2_spesial")
     {
         AtChooseMode();
         Assert.True(Scenes.OpenLobby(host));
         Click("PlayLAN");
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanCharacter", 5));
         EngineHost.Frame();
-        ScanAndConfirm("2_common", "1_common", "3_common", "2_spesial");
+        ScanAndConfirm("2_common", "1_common", "3_common", special);
         return EnterBattle("game 1");
     }
 
@@ -93,8 +93,8 @@ public class MultiplayerTests : GameTest
 
         DragHandler card = gm.card1.GetComponent<DragHandler>();
         Assert.True(EngineHost.RunUntil(() => card.aktif, 10));
-        card.OnBeginDrag(null);
-        card.OnEndDrag(null);
+        Scenes.Drag(card, 10, -30, true); // let go over the hand: the guardian is in, so its cooldown runs
+        Assert.True(card.cooldown > 9);
         GameObject guardian = GameObject.FindGameObjectsWithTag(side)[1];
         Assert.Equal("char1_common(Clone)", guardian.name);
         Assert.True(guardian.GetComponent<AIScript>().enabled);
@@ -125,6 +125,24 @@ public class MultiplayerTests : GameTest
         if (host) EngineHost.Tap(0, 75);
         else OtherPlayer.Calls(player, "RpcDamage", "ViruzonTower_2", 600);
         Assert.True(EngineHost.RunUntil(() => Find(host ? "Win" : "Lose") != null, 40));
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void DarkPoisonFromTheClientTurnsAHostUnitForEightSeconds()
+    {
+        GM gm = StartMultiplayerBattle(false, "3_spesial");
+        OtherPlayer.Calls(LocalPlayer(), "RpcSpawnchar", 5, "ally");
+        GameObject unit = Assert.Single(GameObject.FindGameObjectsWithTag("ally"));
+        unit.transform.position = new Vector3(0, 0, 20);
+        healpotion special = gm.card3.GetComponent<healpotion>();
+        special.cooldown = 0;
+        EngineHost.Frame();
+        Scenes.Drag(special, 3, 20);
+        EngineHost.Frame();
+        Assert.Equal("enemy", unit.tag);
+        EngineHost.Run(8.1f);
+        Assert.Equal("ally", unit.tag);
         Assert.Empty(Errors);
     }
 }

@@ -413,9 +413,10 @@ namespace UnityEngine
                 if (notify)
                     foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
                         if (mb.awoken) Send(mb, "OnDestroy");
+                Transform t = go.transform;
                 foreach (Component c in go.components) c.destroyed = true;
                 go.destroyed = true;
-                if (go.transform.parentField != null) go.transform.parentField.children.Remove(go.transform);
+                if (t.parentField != null) t.parentField.children.Remove(t);
                 roots.Remove(go);
             }
             else if (target is Component comp)

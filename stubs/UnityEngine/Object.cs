@@ -191,7 +191,14 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        public Transform transform { get { return (Transform)components[0]; } }
+        public Transform transform
+        {
+            get
+            {
+                if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+                return (Transform)components[0];
+            }
+        }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return tagField; } set { tagField = value; } }
         public bool activeSelf { get { return activeSelfField; } }
