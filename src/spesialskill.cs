@@ -186,8 +186,6 @@ public class spesialskill : MonoBehaviour {
             print(enemy);
                 if (enemy != null && Vector3.Distance(transform.position, enemy.transform.position) < 10)
                 {
-                if (enemy != null)
-                 {
                     hpeffect.SetActive(true);
                     gameObject.transform.SetParent(enemy.transform);
                     gameObject.transform.position = enemy.transform.position;
@@ -201,9 +199,7 @@ public class spesialskill : MonoBehaviour {
                     Destroy(this.gameObject);
                     yield break;
                 }
-
             }
-        }
         Destroy(this.gameObject,2f);
 
     }

@@ -10,12 +10,6 @@ using Xunit;
 /// <summary>Jobs 8-14: the single-player battle.</summary>
 public class BattleTests : GameTest
 {
-    /// <summary>The enabled hand card of that kind: a guardian (DragHandler) or the special card (healpotion).</summary>
-    static T Hand<T>() where T : MonoBehaviour
-    {
-        return GameObject.FindGameObjectsWithTag("cards").Select(c => c.GetComponent<T>()).First(h => h.enabled);
-    }
-
     /// <summary>StartBattle and one frame more, so that the units GM spawned have started.</summary>
     static GM Battle(params string[] cards)
     {
@@ -363,16 +357,6 @@ public class BattleTests : GameTest
         foe.transform.position = new Vector3(0, 0, 20);
         EngineHost.Frame();
         return gm;
-    }
-
-    /// <summary>Readies the special card and drops it on the land beside the unit.</summary>
-    static void Cast(Component unit)
-    {
-        healpotion card = Hand<healpotion>();
-        card.cooldown = 0;
-        EngineHost.Frame();
-        Scenes.Drag(card, unit.transform.position.x + 3, unit.transform.position.z);
-        EngineHost.Frame();
     }
 
     [Fact]

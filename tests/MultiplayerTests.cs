@@ -131,15 +131,11 @@ public class MultiplayerTests : GameTest
     [Fact]
     public void DarkPoisonFromTheClientTurnsAHostUnitForEightSeconds()
     {
-        GM gm = StartMultiplayerBattle(false, "3_spesial");
+        StartMultiplayerBattle(false, "3_spesial");
         OtherPlayer.Calls(LocalPlayer(), "RpcSpawnchar", 5, "ally");
         GameObject unit = Assert.Single(GameObject.FindGameObjectsWithTag("ally"));
         unit.transform.position = new Vector3(0, 0, 20);
-        healpotion special = gm.card3.GetComponent<healpotion>();
-        special.cooldown = 0;
-        EngineHost.Frame();
-        Scenes.Drag(special, 3, 20);
-        EngineHost.Frame();
+        Cast(unit.transform);
         Assert.Equal("enemy", unit.tag);
         EngineHost.Run(8.1f);
         Assert.Equal("ally", unit.tag);

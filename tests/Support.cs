@@ -75,6 +75,22 @@ public abstract class GameTest : IDisposable
 
     protected static string TextOf(string name) { return Scenes.TextOf(name); }
 
+    /// <summary>The enabled hand card of that kind: a guardian (DragHandler) or the special card (healpotion).</summary>
+    protected static T Hand<T>() where T : MonoBehaviour
+    {
+        return GameObject.FindGameObjectsWithTag("cards").Select(c => c.GetComponent<T>()).First(h => h.enabled);
+    }
+
+    /// <summary>Readies the special card and drops it on the land beside the unit.</summary>
+    protected static void Cast(Component unit)
+    {
+        healpotion card = Hand<healpotion>();
+        card.cooldown = 0;
+        EngineHost.Frame();
+        Scenes.Drag(card, unit.transform.position.x + 3, unit.transform.position.z);
+        EngineHost.Frame();
+    }
+
     protected static void Click(string name) { Scenes.Click(name); }
 
     /// <summary>Starts the game at the menu, with the game server plugged in.</summary>

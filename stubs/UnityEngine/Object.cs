@@ -191,13 +191,12 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        public Transform transform
+        public Transform transform { get { ThrowIfDestroyed(); return (Transform)components[0]; } }
+
+        /// <summary>As the engine does when a destroyed object is used.</summary>
+        void ThrowIfDestroyed()
         {
-            get
-            {
-                if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
-                return (Transform)components[0];
-            }
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
         }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return tagField; } set { tagField = value; } }
@@ -240,7 +239,7 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
         {
-            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+            ThrowIfDestroyed();
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
