@@ -3,6 +3,7 @@ using UnityEngine.AI;
 using System.Collections;
 using UnityEngine.Networking;
 using UnityEngine.UI;
+using SnazzlebotTools.ENPCHealthBars;
 
 
 [NetworkSettings(channel = 0, sendInterval = 0.003f)]
@@ -51,7 +52,7 @@ public class AIScript : NetworkBehaviour
         startposition = transform.position;
         // Needs objects named "Camera" and "GameManager" in the scene; if either is missing, Start
         // throws.
-        GetComponent<SnazzlebotTools.ENPCHealthBars.ENPCHealthBar>().FaceCamera = GameObject.Find("Camera").GetComponent<Camera>();
+        GetComponent<ENPCHealthBar>().FaceCamera = GameObject.Find("Camera").GetComponent<Camera>();
         GetComponent<NetworkAnimator>().SetParameterAutoSend(0, true);
     }
 
@@ -122,7 +123,7 @@ public class AIScript : NetworkBehaviour
         // Here the value is a damage amount, not a health value, and there is no dead guard, so
         // repeated calls below zero schedule Destroy again.
         currenthp = currenthp - health;
-        GetComponent<SnazzlebotTools.ENPCHealthBars.ENPCHealthBar>().Value = (int)((currenthp / hp) * 100);
+        GetComponent<ENPCHealthBar>().Value = (int)((currenthp / hp) * 100);
         if (currenthp <= 0)
         {
             GetComponent<Animator>().Play("lose");
@@ -133,7 +134,7 @@ public class AIScript : NetworkBehaviour
     public void OnChangeHealth(float health)
     {
         print(health);
-        GetComponent<SnazzlebotTools.ENPCHealthBars.ENPCHealthBar>().Value = (int)((health / hp) * 100);
+        GetComponent<ENPCHealthBar>().Value = (int)((health / hp) * 100);
     }
 
     [Command]

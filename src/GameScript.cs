@@ -223,8 +223,8 @@ public class GameScript : MonoBehaviour {
             {
                 ChangeScenes.charcommonlvl[ScanScript.leader] = 1;
             }
-            expbar.maxValue = (float)ChangeScenes.levelexperince[ChangeScenes.charcommonlvl[ScanScript.leader]];
-            expbar.value = (float)ChangeScenes.charcommonexp[ScanScript.leader];
+            expbar.maxValue = ChangeScenes.levelexperince[ChangeScenes.charcommonlvl[ScanScript.leader]];
+            expbar.value = ChangeScenes.charcommonexp[ScanScript.leader];
 
             // At most one level is gained per match; leftover experience past the next threshold
             // stays.
@@ -238,8 +238,8 @@ public class GameScript : MonoBehaviour {
                     // minus butuh
                     - ChangeScenes.levelexperince[ChangeScenes.charcommonlvl[ScanScript.leader]];
                 ChangeScenes.charcommonlvl[ScanScript.leader] += 1;
-                expbar.maxValue = (float)ChangeScenes.levelexperince[ChangeScenes.charcommonlvl[ScanScript.leader]];
-                expbar.value = (float)ChangeScenes.charcommonexp[ScanScript.leader];
+                expbar.maxValue = ChangeScenes.levelexperince[ChangeScenes.charcommonlvl[ScanScript.leader]];
+                expbar.value = ChangeScenes.charcommonexp[ScanScript.leader];
             }
 
         }
@@ -250,8 +250,8 @@ public class GameScript : MonoBehaviour {
                 ChangeScenes.charrarelvl[ScanScript.leader] = 1;
             }
             ChangeScenes.charrareexp[ScanScript.leader] += GM.score_ally;
-            expbar.maxValue = (float)ChangeScenes.levelexperince[ChangeScenes.charrarelvl[ScanScript.leader]];
-            expbar.value = (float)ChangeScenes.charrareexp[ScanScript.leader];
+            expbar.maxValue = ChangeScenes.levelexperince[ChangeScenes.charrarelvl[ScanScript.leader]];
+            expbar.value = ChangeScenes.charrareexp[ScanScript.leader];
 
             if (ChangeScenes.charrareexp[ScanScript.leader] >= ChangeScenes.levelexperince[ChangeScenes.charrarelvl[ScanScript.leader]])
             {
@@ -261,8 +261,8 @@ public class GameScript : MonoBehaviour {
                     // minus butuh
                     - ChangeScenes.levelexperince[ChangeScenes.charrarelvl[ScanScript.leader]];
                 ChangeScenes.charrarelvl[ScanScript.leader] += 1;
-                expbar.maxValue = (float)ChangeScenes.levelexperince[ChangeScenes.charrarelvl[ScanScript.leader]];
-                expbar.value = (float)ChangeScenes.charrareexp[ScanScript.leader];
+                expbar.maxValue = ChangeScenes.levelexperince[ChangeScenes.charrarelvl[ScanScript.leader]];
+                expbar.value = ChangeScenes.charrareexp[ScanScript.leader];
             }
         }
         else if (ScanScript.leadertype == "unique")
@@ -272,8 +272,8 @@ public class GameScript : MonoBehaviour {
                 ChangeScenes.charuniquelvl[ScanScript.leader] = 1;
             }
             ChangeScenes.charuniqueexp[ScanScript.leader] += GM.score_ally;
-            expbar.maxValue = (float)ChangeScenes.levelexperince[ChangeScenes.charuniquelvl[ScanScript.leader]];
-            expbar.value = (float)ChangeScenes.charuniqueexp[ScanScript.leader];
+            expbar.maxValue = ChangeScenes.levelexperince[ChangeScenes.charuniquelvl[ScanScript.leader]];
+            expbar.value = ChangeScenes.charuniqueexp[ScanScript.leader];
 
             if (ChangeScenes.charuniqueexp[ScanScript.leader] >= ChangeScenes.levelexperince[ChangeScenes.charuniquelvl[ScanScript.leader]])
             {
@@ -283,8 +283,8 @@ public class GameScript : MonoBehaviour {
                     // minus butuh
                     - ChangeScenes.levelexperince[ChangeScenes.charuniquelvl[ScanScript.leader]];
                 ChangeScenes.charuniquelvl[ScanScript.leader] += 1;
-                expbar.maxValue = (float)ChangeScenes.levelexperince[ChangeScenes.charuniquelvl[ScanScript.leader]];
-                expbar.value = (float)ChangeScenes.charuniqueexp[ScanScript.leader];
+                expbar.maxValue = ChangeScenes.levelexperince[ChangeScenes.charuniquelvl[ScanScript.leader]];
+                expbar.value = ChangeScenes.charuniqueexp[ScanScript.leader];
             }
         }
     

@@ -56,7 +56,7 @@ public class Invites : MonoBehaviour {
 	}
 	IEnumerator GetFriendsInfoFromDatabase2(string rank, int i){
 		string[] cells = rank.Split ('|');
-		tempFriendBar = Instantiate (friendBar, friendBar.transform.position, friendBar.transform.rotation) as GameObject;
+		tempFriendBar = Instantiate (friendBar, friendBar.transform.position, friendBar.transform.rotation);
 		FindGameObjects ();
 		tempFriendBar.transform.SetParent (friendsParent.transform, false);
 		tempFriendBar.GetComponent<PilihTeman> ().loadteman (int.Parse (cells [4]), int.Parse (cells [5]), int.Parse (cells [6]), cells [3], cells [9], int.Parse (cells [7]), int.Parse (cells [8]), int.Parse (cells [1]), int.Parse (cells [2]), int.Parse (cells [0]));

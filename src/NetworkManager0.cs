@@ -118,7 +118,7 @@ public class NetworkManager0 : MonoBehaviour {
             {
                 // tempcount counts only the entries with the fixed game network name, the ones
                 // added to the dropdown.
-                resultString=scanResult[i].ToString();
+                resultString=scanResult[i];
                 if (resultString == "proteos_kingdom")
                 {
                     tempcount++;

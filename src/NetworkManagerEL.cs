@@ -21,8 +21,8 @@ public class NetworkManagerEL: MonoBehaviour{
 	
     public Text NetworkPanel_Message;
 	public Text ClientCountShow;
-	public UnityEngine.UI.Dropdown ScanShowList;
-	public UnityEngine.UI.Button StartClientBTN,StartServerBTN,ConnectToNetworkBTN;
+	public Dropdown ScanShowList;
+	public Button StartClientBTN,StartServerBTN,ConnectToNetworkBTN;
 	public GameObject lobby;
 	public GameObject rede;
 	public string hotspotname;
@@ -113,7 +113,7 @@ public class NetworkManagerEL: MonoBehaviour{
 		for (int a = 0; a < scanResult.Length; a++) {
 			if (scanResult [a] != null) {
 				tempcount++;
-				resultString = (scanResult[a] as object).ToString();
+				resultString = scanResult[a];
 				if(resultString.Contains("proteos_kingdom")){
 					ScanShowList.options.Add(new Dropdown.OptionData(resultString));
 					catchResult++;

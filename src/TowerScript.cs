@@ -253,11 +253,11 @@ public class TowerScript : NetworkBehaviour {
     /// </summary>
     void Fire() {
 
-        var bullet = (GameObject)Instantiate(
+        var bullet = Instantiate(
             bulletprefab,
             bulletSpawn[0].position,
             bulletSpawn[0].rotation);
-        var bullet1 = (GameObject)Instantiate(
+        var bullet1 = Instantiate(
             bulletprefab,
             bulletSpawn[1].position,
             bulletSpawn[1].rotation);

@@ -62,7 +62,7 @@ public class leaderboard : MonoBehaviour {
 
 
         // create new leaderboard bar
-        tempFriendBar = Instantiate(friendBar, friendBar.transform.position, friendBar.transform.rotation) as GameObject;
+        tempFriendBar = Instantiate(friendBar, friendBar.transform.position, friendBar.transform.rotation);
 
         
             // Bars go under the object named ContentHoFGlobal, which must exist in the scene.

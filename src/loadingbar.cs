@@ -8,8 +8,8 @@ public class loadingbar : MonoBehaviour {
 	AsyncOperation ao;
 	public GameObject loadingscreenbg;
 
-	public UnityEngine.UI.Slider progBar;
-	public UnityEngine.UI.Image progressBar;
+	public Slider progBar;
+	public Image progressBar;
 	public Text loadingText1;
 	public Text loadingText2;
 

@@ -139,7 +139,7 @@ namespace GS
             }
             string[] cells = download.text.Split('*')[0].Split('|');
 
-            GameObject tempFriendBar = Instantiate(friendBar, friendBar.transform.position, friendBar.transform.rotation) as GameObject;
+            GameObject tempFriendBar = Instantiate(friendBar, friendBar.transform.position, friendBar.transform.rotation);
             tempFriendBar.transform.SetParent(CanvasChild(content), false);
             PilihTeman bar = tempFriendBar.GetComponent<PilihTeman>();
             if (selectable)
