@@ -58,7 +58,7 @@ public class EasyLan : MonoBehaviour
     /// </summary>
     public void EL_Scan()
     {
-        var startscan = pluginActivityJavaClass.CallStatic<bool>("StartScan");
+        pluginActivityJavaClass.CallStatic<bool>("StartScan");
     }
 
     /// <summary>
@@ -82,28 +82,23 @@ public class EasyLan : MonoBehaviour
     }
     public bool EL_Connect(string networkname,string SecurityKey)
     {
-        var result = pluginActivityJavaClass.CallStatic<bool>("connect",networkname,SecurityKey);
-        return result;
+        return pluginActivityJavaClass.CallStatic<bool>("connect",networkname,SecurityKey);
     }
     public bool EL_TurnOnData()
     {
-       var result= pluginActivityJavaClass.CallStatic<bool>("EnableDisableMobileData", true);
-        return result;
+        return pluginActivityJavaClass.CallStatic<bool>("EnableDisableMobileData", true);
     }
     public bool EL_TurnOffData()
     {
-        var result = pluginActivityJavaClass.CallStatic<bool>("EnableDisableMobileData", false);
-        return result;
+        return pluginActivityJavaClass.CallStatic<bool>("EnableDisableMobileData", false);
     }
     public int EL_GetAndroidOSVersion()
     {
-        var result = pluginActivityJavaClass.CallStatic<int>("GetAndroidOSVersion");
-        return result;
+        return pluginActivityJavaClass.CallStatic<int>("GetAndroidOSVersion");
     }
     public bool EL_IsDataOn()
     {
-        var result = pluginActivityJavaClass.CallStatic<bool>("GetMobileDataState");
-        return result;
+        return pluginActivityJavaClass.CallStatic<bool>("GetMobileDataState");
     }
     
 }

@@ -169,8 +169,7 @@ public class GM : MonoBehaviour
 				allyleader.GetComponent<movechar> ().attacks = allyleader.GetComponent<movechar> ().attacks + (ChangeScenes.charuniquelvl [ScanScript.leader] - 1) * 20 * allyleader.GetComponent<movechar> ().attacks / 100;
 			}
 			allyleader.transform.SetParent (gameObject.transform);
-			GameObject aura;
-			aura = Instantiate (prefabaura, allyleader.transform.position, allyleader.transform.rotation);
+			GameObject aura = Instantiate (prefabaura, allyleader.transform.position, allyleader.transform.rotation);
 			aura.transform.SetParent (allyleader.transform);
 			allyleader.tag = "ally";
 			allyleader.GetComponent<movechar> ().enabled = true;
@@ -244,8 +243,7 @@ public class GM : MonoBehaviour
 			enemyleader.GetComponent<AIScript> ().enabled = true;
 			enemyleader.GetComponent<AIScript> ().leader = true;
 			enemyleader.tag = "enemy";
-			GameObject aurai;
-			aurai = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
+			GameObject aurai = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
 			aurai.transform.SetParent (enemyleader.transform);
 
 			// A third opponent character is used only if a second one exists. With no second
@@ -283,8 +281,7 @@ public class GM : MonoBehaviour
 			allyleader.transform.SetParent (gameObject.transform);
 			allyleader.tag = "ally";
 			allyleader.GetComponent<movechar> ().enabled = true;
-			GameObject aura;
-			aura = Instantiate (prefabaura, allyleader.transform.position, allyleader.transform.rotation);
+			GameObject aura = Instantiate (prefabaura, allyleader.transform.position, allyleader.transform.rotation);
 			aura.transform.SetParent (allyleader.transform);
 
 			foreach (GameObject tower in viruzontower) {
@@ -350,8 +347,7 @@ public class GM : MonoBehaviour
 			enemyleader.tag = "enemy";
 			enemyleader.GetComponent<AIScript> ().enabled = true;
 			enemyleader.GetComponent<AIScript> ().leader = true;
-			GameObject aurai;
-			aurai = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
+			GameObject aurai = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
 			aurai.transform.SetParent (enemyleader.transform);
 			if (FBData.char2Lawan > 0) {
 				enemyleader.GetComponent<AIScript> ().friends [0] = chars [FBData.char2Lawan];
@@ -450,8 +446,7 @@ public class GM : MonoBehaviour
 		leader.tag = "ally";
 		leader.transform.SetParent (gameObject.transform);
 		leader.GetComponent<movechar> ().enabled = true;
-		GameObject aura;
-		aura = Instantiate (prefabaura, leader.transform.position, leader.transform.rotation);
+		GameObject aura = Instantiate (prefabaura, leader.transform.position, leader.transform.rotation);
 		aura.transform.SetParent (leader.transform);
 
 		findplayers ();
@@ -463,8 +458,7 @@ public class GM : MonoBehaviour
 		leader.transform.SetParent (gameObject.transform);
 		leader.GetComponent<AIScript> ().enabled = true;
 		leader.GetComponent<AIScript> ().leader = true;
-		GameObject aura;
-		aura = Instantiate (prefabaura, leader.transform.position, leader.transform.rotation);
+		GameObject aura = Instantiate (prefabaura, leader.transform.position, leader.transform.rotation);
 		aura.transform.SetParent (leader.transform);
 		// Restores the friends the first leader had, kept in enemyfriend.
 		leader.GetComponent<AIScript> ().friends [0] = enemyfriend [0];

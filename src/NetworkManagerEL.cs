@@ -285,12 +285,9 @@ public class NetworkManagerEL: MonoBehaviour{
 	
 	public void SendMessageToDistributer(){
 		NetworkPanel_Message.text = "chat";
-		string mess;
-		mess = "ready";
-		mess = "ready";
 		// RPCMode.Others sends only to remote peers, so the sender switches to the lobby itself
 		// below.
-		Distributer.GetComponent<NetworkView>().RPC("DistributeMessage",RPCMode.Others,mess);
+		Distributer.GetComponent<NetworkView>().RPC("DistributeMessage",RPCMode.Others,"ready");
 		lobby.SetActive(true);
 		this.gameObject.SetActive(false);
 		rede.GetComponent<CaptainsMess>().AutoConnect();

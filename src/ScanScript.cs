@@ -300,7 +300,6 @@ public class ScanScript : MonoBehaviour {
 
 		WWW download = new WWW("http://game-server.example/unity_project/proteos_kingdom/update_char.php",form);
 		yield return download;
-		string data = download.text;
 	}
 	public void save()
 	{

@@ -103,7 +103,6 @@ public class TowerScanScript : MonoBehaviour {
 		
 		WWW download = new WWW("http://game-server.example/unity_project/proteos_kingdom/update_poin.php",form);
 		yield return download;
-		string data = download.text;
 	}
 	public void save()
 	{

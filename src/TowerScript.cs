@@ -279,7 +279,6 @@ public class TowerScript : NetworkBehaviour {
     /// </summary>
     IEnumerator Transition() {
         var t = 0f;
-        var startingPos = canon.transform.position;
         while (t < 1f) {
             t += Time.deltaTime * (Time.timeScale / 1f);
             if (canon != null && enemy != null) {
