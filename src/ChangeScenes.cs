@@ -227,7 +227,7 @@ public class ChangeScenes : MonoBehaviour
     {
         multiplayer = false;
         // The same scan scene serves both modes; only the static multiplayer flag differs.
-        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
+        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("ScanCharacter"));
     }
 
     public void ChangeToDeck()
@@ -298,12 +298,12 @@ public class ChangeScenes : MonoBehaviour
     public void ChangeToSearching()
     {
         multiplayer = true;
-        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
+        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("ScanCharacter"));
     }
 
     public void ChangeToScanTower()
     {
-        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanTower"));
+        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("ScanTower"));
     }
 
     public void BackToMainMenu()

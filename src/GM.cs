@@ -243,8 +243,8 @@ public class GM : MonoBehaviour
 			enemyleader.GetComponent<AIScript> ().enabled = true;
 			enemyleader.GetComponent<AIScript> ().leader = true;
 			enemyleader.tag = "enemy";
-			GameObject aurai = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
-			aurai.transform.SetParent (enemyleader.transform);
+			GameObject enemyaura = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
+			enemyaura.transform.SetParent (enemyleader.transform);
 
 			// A third opponent character is used only if a second one exists. With no second
 			// character, both friends are chosen at random.
@@ -347,8 +347,8 @@ public class GM : MonoBehaviour
 			enemyleader.tag = "enemy";
 			enemyleader.GetComponent<AIScript> ().enabled = true;
 			enemyleader.GetComponent<AIScript> ().leader = true;
-			GameObject aurai = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
-			aurai.transform.SetParent (enemyleader.transform);
+			GameObject enemyaura = Instantiate (prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
+			enemyaura.transform.SetParent (enemyleader.transform);
 			if (FBData.char2Lawan > 0) {
 				enemyleader.GetComponent<AIScript> ().friends [0] = chars [FBData.char2Lawan];
 				if (FBData.char3Lawan > 0) {

@@ -216,8 +216,8 @@ public class GM1 : MonoBehaviour {
             enemyleader.GetComponent<AIScript>().leader = true;
             enemyleader.tag = "enemy";
 
-            GameObject fx3 = Instantiate(prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
-            fx3.transform.SetParent(enemyleader.transform);
+            GameObject enemyfx = Instantiate(prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
+            enemyfx.transform.SetParent(enemyleader.transform);
 
             //summon ai friends
             if (FBData.char2Lawan > 0)
@@ -355,8 +355,8 @@ public class GM1 : MonoBehaviour {
             enemyleader.GetComponent<AIScript>().enabled = true;
             enemyleader.GetComponent<AIScript>().leader = true;
             //summon ai particle
-            GameObject fx3 = Instantiate(prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
-            fx3.transform.SetParent(enemyleader.transform);
+            GameObject enemyfx = Instantiate(prefabaura, enemyleader.transform.position, enemyleader.transform.rotation);
+            enemyfx.transform.SetParent(enemyleader.transform);
 
             //summon ai friends
             if(FBData.char2Lawan > 0)

@@ -298,7 +298,7 @@ public class GameScript : MonoBehaviour {
         {
             GetComponent<Handle>().turnApOff();
         }
-        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("Menu"));
+        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("Menu"));
     }
     public void replay()
     {
@@ -307,7 +307,7 @@ public class GameScript : MonoBehaviour {
         {
             GetComponent<Handle>().turnApOff();
         }
-        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
+        StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("ScanCharacter"));
     }
 
     public void nonar()

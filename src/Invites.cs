@@ -30,13 +30,12 @@ public class Invites : MonoBehaviour {
 	}
 	IEnumerator halloffame(){
 		string url = "http://game-server.example/unity_project/proteos_kingdom/retrieve_global.php";
-		WWW gets = new WWW (url);
-		yield return gets;
+		WWW download = new WWW (url);
+		yield return download;
 		
-		string AccountInfo = gets.text;
-		accountinfos = AccountInfo.Split (new char[] { '*' });
+		accountinfos = download.text.Split (new char[] { '*' });
 		for (int i=0; i<accountinfos.Length-1; i++) {
-			StartCoroutine (GetFriendsInfoFromDatabase2(accountinfos[i],i));
+			StartCoroutine (AddRankBar(accountinfos[i],i));
 		}
 		Array.Sort(accountinfos);
 		for (int i=1; i<accountinfos.Length; i++) {
@@ -45,16 +44,16 @@ public class Invites : MonoBehaviour {
 
 	}
 	public void FindGameObjects(){
-		var gameObj = GameObject.Find ("Canvas");
-		var rt = gameObj.GetComponentsInChildren<RectTransform> (true);
-		foreach (var r in rt) {
-			if(r.name == "ContentInviteGlobal"){
-				friendsParent = r.gameObject;
+		var canvas = GameObject.Find ("Canvas");
+		var canvasChildren = canvas.GetComponentsInChildren<RectTransform> (true);
+		foreach (var rect in canvasChildren) {
+			if(rect.name == "ContentInviteGlobal"){
+				friendsParent = rect.gameObject;
 			}
 		}
 
 	}
-	IEnumerator GetFriendsInfoFromDatabase2(string rank, int i){
+	IEnumerator AddRankBar(string rank, int i){
 		string[] cells = rank.Split ('|');
 		tempFriendBar = Instantiate (friendBar, friendBar.transform.position, friendBar.transform.rotation);
 		FindGameObjects ();
@@ -72,8 +71,8 @@ public class Invites : MonoBehaviour {
 				yield return pic;
 
 				Texture2D picTexture = pic.texture;
-				Sprite temp =Sprite.Create(picTexture, new Rect(0,0, picTexture.width, picTexture.height), new Vector2(0,0));
-				child.gameObject.GetComponent<Image>().sprite = temp;
+				Sprite sprite =Sprite.Create(picTexture, new Rect(0,0, picTexture.width, picTexture.height), new Vector2(0,0));
+				child.gameObject.GetComponent<Image>().sprite = sprite;
 			}
 		}
 	}

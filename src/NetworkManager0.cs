@@ -301,8 +301,8 @@ public class NetworkManager0 : MonoBehaviour {
 
     void InstanciateDistributer()
     {
-        var temp = Network.Instantiate(Resources.Load("Prefabs/distributer"), this.transform.position, this.transform.rotation, 0) as GameObject;
-        Distributer = temp.GetComponent<Distributer>();
+        GameObject go = Network.Instantiate(Resources.Load("Prefabs/distributer"), this.transform.position, this.transform.rotation, 0) as GameObject;
+        Distributer = go.GetComponent<Distributer>();
     }
 
     public void GetMessageOfDistributer(string message)

@@ -81,7 +81,7 @@ public class PilihTeman : MonoBehaviour {
     }
 	public void clicked(){
 		if (pilih.isOn) {
-			StartCoroutine (getPic1 ());
+			StartCoroutine (getPic ());
 			FBData.usernameLawan = username;
 			FBData.picLawan = picteman;
 			FBData.char1Lawan = char1teman;
@@ -93,7 +93,7 @@ public class PilihTeman : MonoBehaviour {
 		}
 	}
 
-	IEnumerator getPic1() {
+	IEnumerator getPic() {
 		if (picteman == string.Empty) {
 			teman1.GetComponent<Image> ().sprite = Resources.Load ("Imageplaceholder") as Sprite;
 		} else {	
@@ -101,8 +101,8 @@ public class PilihTeman : MonoBehaviour {
 			yield return pic;
 
 			Texture2D picTexture = pic.texture;
-			Sprite temp =Sprite.Create(picTexture, new Rect(0,0, picTexture.width, picTexture.height), new Vector2(0,0));
-			teman1.GetComponent<Image>().sprite = temp;
+			Sprite sprite =Sprite.Create(picTexture, new Rect(0,0, picTexture.width, picTexture.height), new Vector2(0,0));
+			teman1.GetComponent<Image>().sprite = sprite;
 		}
 	}
 }

@@ -51,7 +51,7 @@ public class ScanScript : MonoBehaviour {
 	}
 	public void cardscanned(int cardnumber, string cardtype, string markername){
 		print (markername);
-		bool temp=false;
+		bool owned=false;
 		//Untuk Scan kartu Pertama kali, harus commmon atau rare
 		if (counter == 0 && leader == 0 && cardtype != "spesial") {
 			scanSuccess.Play ();
@@ -67,11 +67,11 @@ public class ScanScript : MonoBehaviour {
 
 				foreach(string a in ChangeScenes.cardname){
 					if(a==markername){
-						temp=true;
+						owned=true;
 						break;
 					}
 				}
-				if(!temp){
+				if(!owned){
 					ChangeScenes.cardname.Add(markername);
 				}
 			}
@@ -97,11 +97,11 @@ public class ScanScript : MonoBehaviour {
 				foreach(string a in ChangeScenes.cardname){
 					print(a);
 					if(a==markername){
-						temp=true;
+						owned=true;
 						break;
 					}
 				}
-				if(!temp){
+				if(!owned){
 					ChangeScenes.cardname.Add(markername);
 				}
 
@@ -124,11 +124,11 @@ public class ScanScript : MonoBehaviour {
 				foreach(string a in ChangeScenes.cardname){
 					print(a);
 					if(a==markername){
-						temp=true;
+						owned=true;
 						break;
 					}
 				}
-				if(!temp){
+				if(!owned){
 					ChangeScenes.cardname.Add(markername);
 				}
 				if (cardtype == "common") {
@@ -161,11 +161,11 @@ public class ScanScript : MonoBehaviour {
 				popupaktif.SetActive(true);
 				foreach(string a in ChangeScenes.cardname){
 					if(a==markername){
-						temp=true;
+						owned=true;
 						break;
 					}
 				}
-				if(!temp){
+				if(!owned){
 					ChangeScenes.cardname.Add(markername);
 				}
 				if (cardtype == "common") {
@@ -185,11 +185,11 @@ public class ScanScript : MonoBehaviour {
 				popupaktif.SetActive(true);
 				foreach(string a in ChangeScenes.cardname){
 					if(a==markername){
-						temp=true;
+						owned=true;
 						break;
 					}
 				}
-				if(!temp){
+				if(!owned){
 					ChangeScenes.cardname.Add(markername);
 				}
 				if (cardtype == "common") {
@@ -215,11 +215,11 @@ public class ScanScript : MonoBehaviour {
 			popupaktif.SetActive(true);
 			foreach(string a in ChangeScenes.cardname){
 				if(a==markername){
-					temp=true;
+					owned=true;
 					break;
 				}
 			}
-			if(!temp){
+			if(!owned){
 				ChangeScenes.cardname.Add(markername);
 			}
 			cardsot [3].GetComponent<Image> ().sprite = specialattack [cardnumber];
@@ -231,7 +231,7 @@ public class ScanScript : MonoBehaviour {
 	}
 	public void tombolback(){
 		rescan ();
-		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("Menu"));
+		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("Menu"));
 	}
 	public void rescan(){
 		tombol.SetActive (false);
@@ -277,15 +277,15 @@ public class ScanScript : MonoBehaviour {
 		if(data != "Empty"){
 			Debug.Log(data);
 			if(!ChangeScenes.multiplayer){
-				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("game"));
+				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("game"));
 			}else if(ChangeScenes.multiplayer){
-				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("game 1"));
+				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("game 1"));
 			}
 		}else{
 			if(!ChangeScenes.multiplayer){
-				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("game"));
+				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("game"));
 			}else if(ChangeScenes.multiplayer){
-				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("game 1"));
+				StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("game 1"));
 			}
 		}
 	}

@@ -87,7 +87,7 @@ public class TowerScanScript : MonoBehaviour {
 		scanable = true;
 	}
 	public void tombolback(){
-		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("Menu"));
+		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("Menu"));
 	}
 	IEnumerator updatechar(){
 		WWWForm form = new WWWForm ();

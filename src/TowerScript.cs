@@ -201,7 +201,7 @@ public class TowerScript : NetworkBehaviour {
     }
 
     /// <summary>
-    /// code get cloest 
+    /// Picks the closest enemy within radius and attacks it; with none, stops and turns the canon back.
     /// </summary>
 
     GameObject GetClosestEnemy() {

@@ -38,27 +38,26 @@ public class leaderboard : MonoBehaviour {
 
     public string [] accountinfos;
      IEnumerator halloffame () {
-        string url1 = "http://leaderboard.example/unity_project/proteos_kingdom/leaderboard_global.php";
-        WWW www1 = new WWW(url1);
-        yield return www1;
-        string temp1 = www1.text;
+        string url = "http://leaderboard.example/unity_project/proteos_kingdom/leaderboard_global.php";
+        WWW download = new WWW(url);
+        yield return download;
         // Records are split on '*'. The final piece is skipped, so the reply is assumed to end
         // with '*'.
-        accountinfos = temp1.Split("*"[0]);
+        accountinfos = download.text.Split("*"[0]);
         for(int i = 0; i < accountinfos.Length - 1; i++) {
             print(accountinfos[i]);
-            StartCoroutine(GetFriendsInfoFromDatabase2(accountinfos[i], i));
+            StartCoroutine(AddRankBar(accountinfos[i], i));
         }
 
     }
 
 
 
- IEnumerator GetFriendsInfoFromDatabase2 (string rank, int i) {
+ IEnumerator AddRankBar (string rank, int i) {
 
         // Fields are split on '|'. At least ten are needed; fields 0, 1, 2 and 4 to 8 must be
         // integers, and field 3 is the picture URL.
-        string[] UserInfo = rank.Split("|"[0]);
+        string[] cells = rank.Split("|"[0]);
 
 
         // create new leaderboard bar
@@ -69,22 +68,22 @@ public class leaderboard : MonoBehaviour {
             friendsParent = GameObject.Find("ContentHoFGlobal");
             tempFriendBar.transform.SetParent(friendsParent.transform, false);
         
-        tempFriendBar.GetComponent<PilihTeman>().loadtemanlist(int.Parse(UserInfo[4]), int.Parse(UserInfo[5]), int.Parse(UserInfo[6]), UserInfo[3], (UserInfo[9]), int.Parse(UserInfo[7]), int.Parse(UserInfo[8]), int.Parse(UserInfo[1]), int.Parse(UserInfo[2]), int.Parse(UserInfo[0]));
+        tempFriendBar.GetComponent<PilihTeman>().loadtemanlist(int.Parse(cells[4]), int.Parse(cells[5]), int.Parse(cells[6]), cells[3], cells[9], int.Parse(cells[7]), int.Parse(cells[8]), int.Parse(cells[1]), int.Parse(cells[2]), int.Parse(cells[0]));
 
 
         //change icon
-        Transform[] passiveList = tempFriendBar.GetComponentsInChildren<Transform>(true);
-        foreach (Transform pp in passiveList) {
-            if (pp.gameObject.name == "PP") {
-                if (UserInfo[3] != string.Empty) {
-                    WWW ppWWW = new WWW(UserInfo[3]);
+        Transform[] children = tempFriendBar.GetComponentsInChildren<Transform>(true);
+        foreach (Transform child in children) {
+            if (child.gameObject.name == "PP") {
+                if (cells[3] != string.Empty) {
+                    WWW pic = new WWW(cells[3]);
                     // Waits for each picture to download, so bars with an empty URL keep their
                     // default icon.
-                    yield return ppWWW;
+                    yield return pic;
                     // Each read of texture makes a new one, so it is read once.
-                    Texture2D ppTexture = ppWWW.texture;
-                    Sprite pp0 = Sprite.Create(ppTexture, new Rect(0, 0, ppTexture.width, ppTexture.height), new Vector2(0, 0));
-                    pp.gameObject.GetComponent<Image>().sprite = pp0;
+                    Texture2D picTexture = pic.texture;
+                    Sprite sprite = Sprite.Create(picTexture, new Rect(0, 0, picTexture.width, picTexture.height), new Vector2(0, 0));
+                    child.gameObject.GetComponent<Image>().sprite = sprite;
                 }
         }
 

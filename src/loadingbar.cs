@@ -64,7 +64,7 @@ public class loadingbar : MonoBehaviour {
 
 		}
 	}
-    public IEnumerator LoadLevelWithRealProgress1(string scenename) {
+    public IEnumerator LoadLevelWithLoadingScreen(string scenename) {
 
         loadingscreenbg.SetActive(true);
 

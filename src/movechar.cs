@@ -35,10 +35,10 @@ public class movechar : NetworkBehaviour {
    public GameObject[] effect;
     
    /// <summary>
-   /// Separate one-hit-per-swing latches: attackenemy for auto-attack, attackenemy2 for tapped
+   /// Separate one-hit-per-swing latches: attackenemy for auto-attack, attacktapped for tapped
    /// targets, so one path cannot re-arm the other.
    /// </summary>
-   bool attackenemy2 = true;
+   bool attacktapped = true;
    bool attackenemy = true;
    public string tagenemy;
     public string tagenemytower;
@@ -388,7 +388,7 @@ public class movechar : NetworkBehaviour {
                 GetComponent<Animator>().SetInteger("attack", attackcount);
                 if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 >= 0.4f)
                 {
-                    if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 <= 0.5f && attackenemy2 == true)
+                    if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 <= 0.5f && attacktapped == true)
                     {
 
                         if (targetenemies.tag == tagenemy)
@@ -423,12 +423,12 @@ public class movechar : NetworkBehaviour {
                             }
                         }
                         
-                        attackenemy2 = false;
+                        attacktapped = false;
                     }
                 }
-                // Requires attackenemy2 false, so the combo only advances after a hit landed this
+                // Requires attacktapped false, so the combo only advances after a hit landed this
                 // loop.
-                if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 >= 0.8f && attackenemy2 == false)
+                if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime % 1 >= 0.8f && attacktapped == false)
                 {
                     
                     if (targetenemies.GetComponent<movechar>() != null || targetenemies.GetComponent<TowerScript>() != null)
@@ -438,7 +438,7 @@ public class movechar : NetworkBehaviour {
                             attackcount = 0;
                         }
                         attackcount++;
-                        attackenemy2 = true;
+                        attacktapped = true;
                     }
                     else
                     {

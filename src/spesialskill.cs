@@ -226,17 +226,17 @@ public class spesialskill : MonoBehaviour {
                 enemy.GetComponent<NavMeshAgent>().angularSpeed /= 2;
                 enemy.GetComponent<NavMeshAgent>().acceleration /= 2;
                 targetenemy.Add(enemy);
-                GameObject hp = Instantiate(this.gameObject, enemy.transform.position, transform.rotation);
-                hp.transform.SetParent(enemy.transform);
+                GameObject marker = Instantiate(this.gameObject, enemy.transform.position, transform.rotation);
+                marker.transform.SetParent(enemy.transform);
 
                 // The marker copy is disabled before its Start runs, so it does not cast the skill
                 // again.
-                hp.GetComponent<spesialskill>().enabled = false;
-                effectenemy.Add(hp);
+                marker.GetComponent<spesialskill>().enabled = false;
+                effectenemy.Add(marker);
                 // Animation plays at 0.1 speed while slowed. It is reset to 1 afterwards, not to
                 // its earlier value.
                 enemy.GetComponent<Animator>().speed = 0.1f;
-                Destroy(hp, 8f);
+                Destroy(marker, 8f);
 
 
                 hpeffect.SetActive(false);

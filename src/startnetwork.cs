@@ -8,14 +8,14 @@ public class startnetwork : MonoBehaviour {
 	{
 		serveratauclient = "server";
 		ChangeScenes.multiplayer = true;
-		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
+		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("ScanCharacter"));
 	}
 
 	public void client()
 	{
 		serveratauclient = "client";
 		ChangeScenes.multiplayer = true;
-		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithRealProgress1("ScanCharacter"));
+		StartCoroutine(eventSystem.GetComponent<loadingbar>().LoadLevelWithLoadingScreen("ScanCharacter"));
 	}
 
 	public void exitgame()

@@ -160,7 +160,7 @@ public class MenuTests : GameTest
         Assert.True(EngineHost.RunUntil(() => EngineHost.CurrentScene == "ScanTower", 1));
 
         var next = Find("EventSystem").GetComponent<loadingbar>();
-        next.StartCoroutine(next.LoadLevelWithRealProgress1("Menu"));
+        next.StartCoroutine(next.LoadLevelWithLoadingScreen("Menu"));
         Assert.True(next.loadingscreenbg.activeSelf);
         EngineHost.Frame();
         EngineHost.Frame();
