@@ -7,7 +7,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 8-14: the single-player battle.</summary>
+/// <summary>The single-player battle.</summary>
 public class BattleTests : GameTest
 {
     /// <summary>StartBattle and one frame more, so that the units GM spawned have started.</summary>
@@ -25,7 +25,7 @@ public class BattleTests : GameTest
 
     static int Count(string name) { return EngineHost.SceneObjects().Count(o => o.name == name); }
 
-    // ---- job 8: GM sets up the battle ------------------------------------------------------------
+    // ---- GM sets up the battle -------------------------------------------------------------------
 
     [Fact]
     public void BattleSetUp()
@@ -86,7 +86,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    // ---- job 9: the match flow -------------------------------------------------------------------
+    // ---- The match flow --------------------------------------------------------------------------
 
     [Fact]
     public void MatchFlow()
@@ -173,7 +173,7 @@ public class BattleTests : GameTest
         Assert.Equal("", TextOf("Time"));
     }
 
-    // ---- job 10: the player's leader -------------------------------------------------------------
+    // ---- The player's leader ---------------------------------------------------------------------
 
     [Fact]
     public void LeaderMovesFightsAndAttacksTapped()
@@ -223,7 +223,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    // ---- job 11: computer units ------------------------------------------------------------------
+    // ---- Computer units --------------------------------------------------------------------------
 
     [Fact]
     public void ComputerUnitsChaseHitAndDie()
@@ -271,7 +271,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    // ---- job 12: towers --------------------------------------------------------------------------
+    // ---- Towers ----------------------------------------------------------------------------------
 
     [Fact]
     public void TowersShootFallAndScore()
@@ -297,7 +297,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    // ---- job 13: guardian cards ------------------------------------------------------------------
+    // ---- Guardian cards --------------------------------------------------------------------------
 
     [Fact]
     public void GuardianCardDragCancelAndLock()
@@ -328,7 +328,7 @@ public class BattleTests : GameTest
         Assert.Empty(Errors);
     }
 
-    // ---- job 14: special attacks -----------------------------------------------------------------
+    // ---- Special attacks -------------------------------------------------------------------------
 
     [Fact]
     public void SpecialCardMeteorRaid()

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 15-18: Facebook connect, picking an opponent, the hall of fame, the friends list. Raka has
+/// Facebook connect, picking an opponent, the hall of fame, the friends list. Raka has
 /// signed up; the server also holds Citra (80 poin) and Budi (50 poin), who is Raka's Facebook
 /// friend; Raka's other friend, Dewi, doesn't play.
 /// </summary>
@@ -59,7 +59,7 @@ public class FacebookTests : GameTest
     }
 
     [Fact]
-    public void Job15_FacebookConnect()
+    public void FacebookConnect()
     {
         ConnectFromOpponentList();
         Assert.Null(Find("ConnectFB"));
@@ -78,7 +78,7 @@ public class FacebookTests : GameTest
     }
 
     [Fact]
-    public void Job15_ConnectWithoutAccount_ChangesNothing()
+    public void ConnectWithoutAccountChangesNothing()
     {
         string saved = Saved();
         Click("Play");
@@ -95,7 +95,7 @@ public class FacebookTests : GameTest
     }
 
     [Fact]
-    public void Job16_PickingAnOpponent()
+    public void PickingAnOpponent()
     {
         ConnectFromOpponentList();
         Assert.True(EngineHost.RunUntil(() => Bars("ContentInviteFriends").Length == 1, 5));
@@ -114,7 +114,7 @@ public class FacebookTests : GameTest
     }
 
     [Fact]
-    public void Job17_HallOfFame()
+    public void HallOfFame()
     {
         FB.Account = Raka;
         Click("Friends");
@@ -133,7 +133,7 @@ public class FacebookTests : GameTest
     }
 
     [Fact]
-    public void Job18_FriendsList()
+    public void FriendsList()
     {
         FB.Account = Raka;
         Click("Friends");

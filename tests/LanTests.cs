@@ -5,7 +5,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 19-22: the phone's network controls, hosting and joining a LAN match, the LAN chat.</summary>
+/// <summary>The phone's network controls, hosting and joining a LAN match, the LAN chat.</summary>
 public class LanTests : GameTest
 {
     const string Created = "your networks successfully has created";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 7: login, the menu's panels, loading screens, deck, sound settings and the card scans.</summary>
+/// <summary>Login, the menu's panels, loading screens, deck, sound settings and the card scans.</summary>
 public class MenuTests : GameTest
 {
     static string Players() { return Send("retrieve_global.php"); }

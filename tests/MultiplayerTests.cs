@@ -3,7 +3,7 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 23-25: direct host and join, the network game start, the multiplayer battle.</summary>
+/// <summary>Direct host and join, the network game start, the multiplayer battle.</summary>
 public class MultiplayerTests : GameTest
 {
     static ExamplePlayerScript LocalPlayer() { return Find("Player(Clone)").GetComponent<ExamplePlayerScript>(); }
