@@ -168,15 +168,7 @@ public class NetworkManager0 : MonoBehaviour {
             // values.
             if (Network.peerType.ToString() == NetworkPeerType.Client.ToString())
             {
-                NetworkPanel_Message.text = "connected to the server successfully";
-                StartCoroutine("Networkchecker");
-                if (Application.loadedLevelName == "chatroom")
-                {
-                    ChatPanel.SetActive(true);
-                    NetPanelAnimatior.enabled = true;
-                    NetPanelAnimatior.SetBool("GoIn", false);
-                    Distributer = GameObject.FindGameObjectWithTag("Distributer").GetComponent<Distributer>();
-                }
+                tothegame();
                 break;
             }
             else
@@ -200,9 +192,6 @@ public class NetworkManager0 : MonoBehaviour {
     }
 
     #region
-    /// <summary>
-    /// Repeats the connected branch of ConnectToRoom, so keep the two in step.
-    /// </summary>
     public void tothegame()
     {
         NetworkPanel_Message.text = "connected to the server successfully";

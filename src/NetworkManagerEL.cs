@@ -165,12 +165,7 @@ public class NetworkManagerEL: MonoBehaviour{
 		{
 			if(Network.peerType.ToString()==NetworkPeerType.Client.ToString())
 			{
-				NetworkPanel_Message.text = "connected to the server successfully";
-				StartCoroutine("Networkchecker");
-				server =false;
-				NetPanelAnimatior.SetBool("GoIn",false);
-				Distributer = GameObject.FindGameObjectWithTag("Distributer").GetComponent<Distributer>();
-				SendMessageToDistributer();break;
+				tothegame();break;
 			}
 			else{
 				Network.Connect (ip, port);
